@@ -1,0 +1,27 @@
+using System;
+using System.Globalization;
+using System.Windows.Data;
+using App.Transfers;
+using S3Toolbox.Models;
+
+namespace S3Toolbox.Converters;
+
+public class FtpEncryptionModeToDescriptionConverter : IValueConverter
+{
+    public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+    {
+        // Non-enum values fall back to their ToString, and null gives an empty string, so a
+        // binding never receives null.
+        if (value is FtpEncryptionMode mode)
+        {
+            return FtpEncryptionModeDescriptions.GetDescription(mode);
+        }
+
+        return value?.ToString() ?? string.Empty;
+    }
+
+    public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+    {
+        throw new NotSupportedException();
+    }
+}
