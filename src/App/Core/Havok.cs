@@ -49,6 +49,7 @@ namespace App.Core
     {
         string LicenseId { get; }
         string Tier { get; }
+        SlotKind Status { get; }
         DateTimeOffset? ExpiresAt { get; }
         IReadOnlySet<string> EnabledFeatures { get; }
         event EventHandler LicenseChanged;

@@ -42,4 +42,13 @@ public static partial class ListingParser2
     {
         StringTable.GetString124(), StringTable.GetString125(), StringTable.GetString126(), StringTable.GetString127()
     };
+
+    /// <summary>
+    /// Tries each listing date format in turn; a date in none of them gives DateTime.MinValue.
+    /// </summary>
+    private static DateTime ParseDate(string text)
+    {
+        return DateTime.TryParseExact(text, dateFormats, System.Globalization.CultureInfo.InvariantCulture,
+            System.Globalization.DateTimeStyles.AllowWhiteSpaces, out DateTime date) ? date : DateTime.MinValue;
+    }
 }

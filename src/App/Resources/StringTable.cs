@@ -449,5 +449,72 @@ namespace App.Resources
         /// starting at offset 8281, and both arrays would need to grow to fit it.
         /// </summary>
         public static string GetString363() => CachedStrings[363] ?? DecodeAndCache(363, 8269, 12);
+        /// <summary>
+        /// Entries from here on are called by the program but their bytes are not in this source:
+        /// EncodedBytes does not hold them. Each takes the next free byte range after the last, one
+        /// byte long as a placeholder, since its real length is not known here; the named getters
+        /// take the next indices after 363.
+        /// </summary>
+        public static string GetLocalProfileName() => CachedStrings[364] ?? DecodeAndCache(364, 8281, 1);
+        public static string FJ() => CachedStrings[365] ?? DecodeAndCache(365, 8282, 1);
+        public static string fl() => CachedStrings[366] ?? DecodeAndCache(366, 8283, 1);
+        public static string hW() => CachedStrings[367] ?? DecodeAndCache(367, 8284, 1);
+        public static string hw() => CachedStrings[368] ?? DecodeAndCache(368, 8285, 1);
+        public static string ht() => CachedStrings[369] ?? DecodeAndCache(369, 8286, 1);
+        public static string fK() => CachedStrings[370] ?? DecodeAndCache(370, 8287, 1);
+        public static string fk() => CachedStrings[371] ?? DecodeAndCache(371, 8288, 1);
+        public static string fL() => CachedStrings[372] ?? DecodeAndCache(372, 8289, 1);
+        public static string hU() => CachedStrings[373] ?? DecodeAndCache(373, 8290, 1);
+        public static string hu() => CachedStrings[374] ?? DecodeAndCache(374, 8291, 1);
+        public static string hV() => CachedStrings[375] ?? DecodeAndCache(375, 8292, 1);
+        public static string hv() => CachedStrings[376] ?? DecodeAndCache(376, 8293, 1);
+        public static string fj() => CachedStrings[377] ?? DecodeAndCache(377, 8294, 1);
+        public static string Alt() => CachedStrings[378] ?? DecodeAndCache(378, 8295, 1);
+        public static string kC() => CachedStrings[379] ?? DecodeAndCache(379, 8296, 1);
+        public static string Deg() => CachedStrings[380] ?? DecodeAndCache(380, 8297, 1);
+        public static string ha() => CachedStrings[381] ?? DecodeAndCache(381, 8298, 1);
+        public static string JZ() => CachedStrings[382] ?? DecodeAndCache(382, 8299, 1);
+        public static string lo() => CachedStrings[383] ?? DecodeAndCache(383, 8300, 1);
+        public static string re() => CachedStrings[384] ?? DecodeAndCache(384, 8301, 1);
+        public static string GetString422() => CachedStrings[422] ?? DecodeAndCache(422, 8302, 1);
+        public static string GetString423() => CachedStrings[423] ?? DecodeAndCache(423, 8303, 1);
+        public static string GetString424() => CachedStrings[424] ?? DecodeAndCache(424, 8304, 1);
+        public static string GetString428() => CachedStrings[428] ?? DecodeAndCache(428, 8305, 1);
+        public static string GetString435() => CachedStrings[435] ?? DecodeAndCache(435, 8306, 1);
+        public static string GetString436() => CachedStrings[436] ?? DecodeAndCache(436, 8307, 1);
+        public static string GetString437() => CachedStrings[437] ?? DecodeAndCache(437, 8308, 1);
+        public static string GetString438() => CachedStrings[438] ?? DecodeAndCache(438, 8309, 1);
+        public static string GetString439() => CachedStrings[439] ?? DecodeAndCache(439, 8310, 1);
+        public static string GetString458() => CachedStrings[458] ?? DecodeAndCache(458, 8311, 1);
+        public static string GetString466() => CachedStrings[466] ?? DecodeAndCache(466, 8312, 1);
+        public static string GetString468() => CachedStrings[468] ?? DecodeAndCache(468, 8313, 1);
+        public static string GetString494() => CachedStrings[494] ?? DecodeAndCache(494, 8314, 1);
+        public static string GetString495() => CachedStrings[495] ?? DecodeAndCache(495, 8315, 1);
+        public static string GetString496() => CachedStrings[496] ?? DecodeAndCache(496, 8316, 1);
+        public static string GetString520() => CachedStrings[520] ?? DecodeAndCache(520, 8317, 1);
+        public static string GetString538() => CachedStrings[538] ?? DecodeAndCache(538, 8318, 1);
+        public static string GetString541() => CachedStrings[541] ?? DecodeAndCache(541, 8319, 1);
+        public static string GetString542() => CachedStrings[542] ?? DecodeAndCache(542, 8320, 1);
+        public static string GetString543() => CachedStrings[543] ?? DecodeAndCache(543, 8321, 1);
+        public static string GetString544() => CachedStrings[544] ?? DecodeAndCache(544, 8322, 1);
+        public static string GetString545() => CachedStrings[545] ?? DecodeAndCache(545, 8323, 1);
+        public static string GetString546() => CachedStrings[546] ?? DecodeAndCache(546, 8324, 1);
+        public static string GetString550() => CachedStrings[550] ?? DecodeAndCache(550, 8325, 1);
+        public static string GetString551() => CachedStrings[551] ?? DecodeAndCache(551, 8326, 1);
+        public static string GetString552() => CachedStrings[552] ?? DecodeAndCache(552, 8327, 1);
+        public static string GetString553() => CachedStrings[553] ?? DecodeAndCache(553, 8328, 1);
+        public static string GetString579() => CachedStrings[579] ?? DecodeAndCache(579, 8329, 1);
+        public static string GetString580() => CachedStrings[580] ?? DecodeAndCache(580, 8330, 1);
+        public static string GetString604() => CachedStrings[604] ?? DecodeAndCache(604, 8331, 1);
+        public static string GetString605() => CachedStrings[605] ?? DecodeAndCache(605, 8332, 1);
+        public static string GetString606() => CachedStrings[606] ?? DecodeAndCache(606, 8333, 1);
+        public static string GetString607() => CachedStrings[607] ?? DecodeAndCache(607, 8334, 1);
+        public static string GetString608() => CachedStrings[608] ?? DecodeAndCache(608, 8335, 1);
+        public static string GetString609() => CachedStrings[609] ?? DecodeAndCache(609, 8336, 1);
+        public static string GetString610() => CachedStrings[610] ?? DecodeAndCache(610, 8337, 1);
+        public static string GetString611() => CachedStrings[611] ?? DecodeAndCache(611, 8338, 1);
+        public static string GetString718() => CachedStrings[718] ?? DecodeAndCache(718, 8339, 1);
+        public static string GetString719() => CachedStrings[719] ?? DecodeAndCache(719, 8340, 1);
+        public static string GetString720() => CachedStrings[720] ?? DecodeAndCache(720, 8341, 1);
     }
 }

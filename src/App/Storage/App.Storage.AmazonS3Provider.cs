@@ -8,7 +8,7 @@ namespace App.Storage
     /// Path rules for a storage kind that lists objects page by page, with '/' as the separator and
     /// no drive prefix to strip.
     /// </summary>
-    public sealed class PaginatedProvider : IPathCapabilities
+    public sealed partial class PaginatedProvider : IPathCapabilities
     {
         public static readonly PaginatedProvider Instance = new();
 
@@ -41,7 +41,7 @@ namespace App.Storage
                 : directoryName + StringTable.GetString119();
         }
 
-        public Task<(IEnumerable<FileEntry> items, string? continuationToken)> ListPageAsync(
+        public Task<(IEnumerable<FileEntry>, string?)> ListPageAsync(
             IStorageOperations operations, ConnectionProfile profile, string bucket,
             string prefix, int pageSize, string? token)
         {

@@ -7,7 +7,7 @@ namespace App.Storage
     /// Path rules for a storage kind that loads the whole listing at once and shows folder modified
     /// dates.
     /// </summary>
-    public sealed class LegacyProvider : IPathCapabilities
+    public sealed partial class LegacyProvider : IPathCapabilities
     {
         public static readonly LegacyProvider Instance = new();
 

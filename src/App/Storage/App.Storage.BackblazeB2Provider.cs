@@ -6,7 +6,7 @@ namespace App.Storage
     /// <summary>
     /// Path rules for a storage kind without pagination that shows folder modified dates.
     /// </summary>
-    public sealed class BasicProvider : IPathCapabilities
+    public sealed partial class BasicProvider : IPathCapabilities
     {
         public static readonly BasicProvider Instance = new();
 

@@ -14,6 +14,11 @@ namespace App.Storage
         private string _sortColumn;
         private bool _sortAscending;
 
+        public SortableFileList(IObjectListing fileList)
+        {
+            _fileList = fileList;
+        }
+
         public string SortColumn
         {
             get => _sortColumn;

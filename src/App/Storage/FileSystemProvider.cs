@@ -70,7 +70,7 @@ namespace App.Storage
         /// Builds the full listing on every call and pages it in memory, so each page costs a full
         /// directory scan.
         /// </summary>
-        public Task<(IEnumerable<FileEntry> Items, string? ContinuationToken)> ListObjectsPageAsync(ConnectionProfile connection, string containerName, string? prefix, int pageSize, string? continuationToken)
+        public Task<(IEnumerable<FileEntry>, string?)> ListObjectsPageAsync(ConnectionProfile connection, string containerName, string? prefix, int pageSize, string? continuationToken)
         {
             string currentDir = string.IsNullOrEmpty(prefix) ? containerName : Path.Combine(containerName, prefix);
             
@@ -224,7 +224,7 @@ namespace App.Storage
         /// This overload has no prefix or directory to list, so it always returns an empty page
         /// with no continuation token.
         /// </summary>
-        public Task<(IEnumerable<FileEntry> Items, string? ContinuationToken)> ListObjectsPageAsync(ConnectionProfile connection, string containerName, int pageSize, string? continuationToken, CancellationToken cancellationToken = default)
+        public Task<(IEnumerable<FileEntry>, string?)> ListObjectsPageAsync(ConnectionProfile connection, string containerName, int pageSize, string? continuationToken, CancellationToken cancellationToken = default)
         {
             return Task.FromResult<(IEnumerable<FileEntry> Items, string? ContinuationToken)>((Array.Empty<FileEntry>(), null));
         }

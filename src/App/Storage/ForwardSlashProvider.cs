@@ -6,7 +6,7 @@ using App.Transfers;
 
 namespace App.Storage;
 
-public sealed class ForwardSlashProvider : IPathCapabilities
+public sealed partial class ForwardSlashProvider : IPathCapabilities
 {
     public static readonly ForwardSlashProvider Instance = new();
     public char PathSeparator => '/';

@@ -79,7 +79,7 @@ public partial class GcsStorageProvider : IStorageOperations
         {
             storageClientBuilder.Credential = GoogleCredential.FromAccessToken(profile.SecretKey);
         }
-        else if (profile.GcsAuthMethod == GcsAuthMethod.ServiceAccountKeyFile && !string.IsNullOrWhiteSpace(profile.GcsServiceAccountKeyPath))
+        else if (profile.GcsAuthMethod == GcsAuthMethod.ServiceAccountJsonKey && !string.IsNullOrWhiteSpace(profile.GcsServiceAccountKeyPath))
         {
             ServiceAccountCredential serviceAccountCredential = CredentialFactory.FromFile<ServiceAccountCredential>(profile.GcsServiceAccountKeyPath);
             storageClientBuilder.Credential = serviceAccountCredential.ToGoogleCredential();

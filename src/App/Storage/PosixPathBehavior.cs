@@ -6,7 +6,7 @@ namespace App.Storage;
 /// Path behaviour for servers with forward-slash paths.
 /// No pagination; folders show a modification date.
 /// </summary>
-public sealed class PosixPathBehavior : IPathCapabilities
+public sealed partial class PosixPathBehavior : IPathCapabilities
 {
     /// <summary>
     /// One shared instance, since the class holds no state.

@@ -10,7 +10,7 @@ namespace App.Storage;
 /// Uses forward-slash paths, supports continuation-token pagination,
 /// and has no modification date for synthetic folder entries.
 /// </summary>
-public sealed class S3PathBehavior : IPathCapabilities
+public sealed partial class S3PathBehavior : IPathCapabilities
 {
     /// <summary>
     /// One shared instance serves every S3 panel; the class holds no state.
@@ -48,7 +48,7 @@ public sealed class S3PathBehavior : IPathCapabilities
         return string.IsNullOrEmpty(prefix) ? name + '/' : prefix + name + '/';
     }
 
-    public Task<(IEnumerable<FileEntry> Entries, string? NextMarker)> ListPageAsync(
+    public Task<(IEnumerable<FileEntry>, string?)> ListPageAsync(
         IStorageOperations listing, ConnectionProfile credentials, string bucket, string prefix, int maxEntries, string? token)
     {
         // A null token asks for the first page; the returned marker is null when no more pages

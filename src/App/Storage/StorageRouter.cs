@@ -21,7 +21,7 @@ namespace App.Storage {
         private readonly FileSystemProvider fileSystemProvider;
         private readonly S3ObjectStorage ftpProvider;
         private readonly SftpStorageProvider sftpProvider;
-        private readonly ScpStorageProvider scpProvider;
+        private readonly SshFileStorage scpProvider;
         private readonly AzureBlobStorageProvider azureProvider;
         private readonly GcsStorageProvider gcsProvider;
         private readonly WebDavClient webDavProvider;
@@ -74,7 +74,7 @@ namespace App.Storage {
         /// SFTP, SCP and WebDAV, to its own provider. The overload without a prefix further down
         /// behaves differently.
         /// </summary>
-        public Task<(IEnumerable<FileEntry> Files, string ContinuationToken)> ListObjectsPageAsync(ConnectionProfile profile, string bucket, string prefix, int pageSize, string continuationToken) {
+        public Task<(IEnumerable<FileEntry>, string)> ListObjectsPageAsync(ConnectionProfile profile, string bucket, string prefix, int pageSize, string continuationToken) {
             if (IsLocalProfile(profile)) return fileSystemProvider.ListObjectsPageAsync(profile, bucket, prefix, pageSize, continuationToken);
             if (profile.IsFtp) return ftpProvider.ListObjectsPageAsync(profile, bucket, prefix, pageSize, continuationToken);
             if (profile.IsSftp) return sftpProvider.ListObjectsPageAsync(profile, bucket, prefix, pageSize, continuationToken);
@@ -201,7 +201,7 @@ namespace App.Storage {
         /// null stops after one empty page for those profiles. Only the cloud backends receive the
         /// cancellation token.
         /// </summary>
-        public Task<(IEnumerable<FileEntry> Files, string ContinuationToken)> ListObjectsPageAsync(ConnectionProfile profile, string bucket, int pageSize, string continuationToken, CancellationToken cancellationToken = default) {
+        public Task<(IEnumerable<FileEntry>, string)> ListObjectsPageAsync(ConnectionProfile profile, string bucket, int pageSize, string continuationToken, CancellationToken cancellationToken = default) {
             if (IsLocalProfile(profile) || profile.IsFtp || profile.IsSftp || profile.IsScp || profile.IsWebDav) return Task.FromResult((Array.Empty<FileEntry>() as IEnumerable<FileEntry>, (string) null));
             if (profile.IsAzureBlob) return azureProvider.ListObjectsPageAsync(profile, bucket, pageSize, continuationToken, cancellationToken);
             if (profile.IsGoogleCloudStorage) return gcsProvider.ListObjectsPageAsync(profile, bucket, pageSize, continuationToken, cancellationToken);

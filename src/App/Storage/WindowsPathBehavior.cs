@@ -7,7 +7,7 @@ namespace App.Storage;
 /// <summary>
 /// Path behaviour for the local Windows file system.
 /// </summary>
-public sealed class WindowsPathBehavior : IPathCapabilities
+public sealed partial class WindowsPathBehavior : IPathCapabilities
 {
     /// <summary>Singleton instance.</summary>
     public static readonly WindowsPathBehavior Instance = new();

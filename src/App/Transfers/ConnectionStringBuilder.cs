@@ -26,8 +26,7 @@ public static class ConnectionStringBuilder
     public static bool IsSupportedType(ConnectionProfile profile) =>
         profile.Type != StorageType.SFTP &&
         profile.Type != StorageType.FTP &&
-        profile.Type != StorageType.FTPS &&
-        profile.Type != StorageType.GCS;
+        profile.Type != StorageType.GoogleCloudStorage;
 
     
     /// <summary>
@@ -48,7 +47,7 @@ public static class ConnectionStringBuilder
         // and endpoint.
         switch (profile.AwsAuthMethod)
         {
-            case AwsAuthMethod.StaticCredentials:
+            case AwsAuthMethod.AccessKey:
             {
                 props["accessKey"] = profile.AccessKey;
                 props["secretKey"] = profile.SecretKey;
@@ -56,7 +55,7 @@ public static class ConnectionStringBuilder
                 break;
             }
 
-            case AwsAuthMethod.NamedProfile:
+            case AwsAuthMethod.AwsProfile:
             {
                 // An empty profile name falls back to "default" only when it is null.
                 props["awsProfileName"] = profile.AwsProfile ?? "default";
@@ -64,7 +63,7 @@ public static class ConnectionStringBuilder
                 break;
             }
 
-            case AwsAuthMethod.InstanceRole:
+            case AwsAuthMethod.DefaultCredentials:
             {
                 props["connectionMode"] = "Instance_Role";
 
@@ -164,7 +163,7 @@ public static class ConnectionStringBuilder
                 break;
             }
 
-            case AzureAuthMethod.ManagedIdentity:
+            case AzureAuthMethod.DefaultAzureCredential:
             {
                 props["connectionMode"] = "Instance_Role";
 
@@ -185,7 +184,7 @@ public static class ConnectionStringBuilder
 
         switch (profile.GcsAuthMethod)
         {
-            case GcsAuthMethod.ServiceAccountKeyFile:
+            case GcsAuthMethod.ServiceAccountJsonKey:
             {
                 props["gcsKeyFilePath"] = profile.GcsServiceAccountKeyPath ?? string.Empty;
 
@@ -193,7 +192,7 @@ public static class ConnectionStringBuilder
                 break;
             }
 
-            case GcsAuthMethod.ApplicationDefaultCredentials:
+            case GcsAuthMethod.ApplicationDefault:
             {
                 props["connectionMode"] = "Instance_Role";
                 break;

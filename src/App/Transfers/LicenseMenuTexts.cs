@@ -1,6 +1,6 @@
 namespace App.Transfers;
 
-public static class LicenseMenuTexts
+public static partial class LicenseMenuTexts
 {
     /// <summary>
     /// Trailing ellipsis marks a menu item that opens a further dialog before acting.

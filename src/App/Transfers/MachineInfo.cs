@@ -4,7 +4,7 @@ using Microsoft.Win32;
 
 namespace App.Transfers;
 
-public static class MachineInfo
+public static partial class MachineInfo
 {
     [DllImport("kernel32.dll", EntryPoint = "GetVolumeInformation", CharSet = CharSet.Auto, SetLastError = true)]
     private static extern bool GetVolumeInformation(

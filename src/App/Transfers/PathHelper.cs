@@ -14,7 +14,7 @@ internal static class PathHelper
 
         switch (style)
         {
-            case S3Toolbox.Helpers.LocationStyle.AWS_S3:
+            case S3Toolbox.Helpers.LocationStyle.NamedBucket:
             {
                 var separatorText = separator.ToString();
                 // S3 root gets exactly one trailing separator: root "bucket", path "a/b" gives
@@ -22,7 +22,7 @@ internal static class PathHelper
                 var prefix = root.EndsWith(separatorText) ? root : root + separatorText;
                 return string.IsNullOrEmpty(path) ? prefix : prefix + path;
             }
-            case S3Toolbox.Helpers.LocationStyle.FTP:
+            case S3Toolbox.Helpers.LocationStyle.DrivePath:
             {
                 // FTP paths are absolute, so a non-empty path replaces the root outright.
                 return string.IsNullOrEmpty(path) ? root : path;
@@ -50,7 +50,7 @@ internal static class PathHelper
             return (string.Empty, null);
         }
 
-        if (style == S3Toolbox.Helpers.LocationStyle.FTP)
+        if (style == S3Toolbox.Helpers.LocationStyle.DrivePath)
         {
             // Surrounding quotes from pasted Windows paths are stripped.
             if (trimmed.Length >= 2 && trimmed[0] == '"' && trimmed[^1] == '"')
@@ -70,7 +70,7 @@ internal static class PathHelper
         }
 
         var normalized = trimmed.Replace('/', separator).Replace('\\', separator);
-        if (style == S3Toolbox.Helpers.LocationStyle.AWS_S3)
+        if (style == S3Toolbox.Helpers.LocationStyle.NamedBucket)
         {
             var separatorText = separator.ToString();
             var inner = normalized.Trim(separator);

@@ -69,6 +69,6 @@ internal static class TransferHelpers
             return TransferType.Download;
         }
 
-        return TransferType.Transfer;
+        return TransferType.Copy;
     }
 }

@@ -8,7 +8,7 @@ namespace App.Transfers;
 /// Holds the concurrency and speed caps used by transfers, and decides when a slot's own settings
 /// are replaced by the fixed defaults.
 /// </summary>
-public static class TransferLimits
+public static partial class TransferLimits
 {
     /// <summary>
     ///   默认并发值 (1)。

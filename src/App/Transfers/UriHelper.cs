@@ -1,6 +1,6 @@
 namespace App.Transfers;
 
-public static class UriHelper
+public static partial class UriHelper
 {
     public static string WithHostAndPort(string url,
         string hostAndPort) => new UriBuilder(url)

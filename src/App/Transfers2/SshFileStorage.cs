@@ -434,7 +434,7 @@ public partial class SshFileStorage : IStorageOperations
 	{
 		public ConnectionProfile Account;
 
-		public C Listing;
+		public SshFileStorage Listing;
 
 		public string Prefix;
 
@@ -461,7 +461,7 @@ public partial class SshFileStorage : IStorageOperations
 
 		internal IEnumerable<FileEntry> ListEntries()
 		{
-			return Context.Listing.A(Client, Context.Prefix ?? string.Empty);
+			return Context.Listing.ListDirectory(Client, Context.Prefix ?? string.Empty);
 		}
 	}
 
@@ -557,7 +557,7 @@ public partial class SshFileStorage : IStorageOperations
 		return Task.FromResult<string>(null);
 	}
 
-	public Task<(IEnumerable<FileEntry> items, string continuationToken)> ListObjectsPageAsync(ConnectionProfile account, string bucket, int pageSize, string continuationToken, CancellationToken cancellationToken = default(CancellationToken))
+	public Task<(IEnumerable<FileEntry>, string)> ListObjectsPageAsync(ConnectionProfile account, string bucket, int pageSize, string continuationToken, CancellationToken cancellationToken = default(CancellationToken))
 	{
 		return Task.FromResult<(IEnumerable<FileEntry> items, string continuationToken)>((Array.Empty<FileEntry>(), null));
 	}

@@ -33,7 +33,7 @@ public partial class WebDavClient : IStorageOperations
     public Task CreateFolderAsync(ConnectionProfile payload, string bucket, string folderKey) =>
         this.DeleteObjectAsync(payload, bucket, EnsureTrailingSlash(folderKey));
 
-    public Task<(IEnumerable<FileEntry> Objects, string ContinuationToken)> ListObjectsPageAsync(
+    public Task<(IEnumerable<FileEntry>, string)> ListObjectsPageAsync(
         ConnectionProfile payload, string bucket, int maxKeys, string? continuationToken,
         CancellationToken cancellationToken = default
     ) => Task.FromResult<(IEnumerable<FileEntry> Objects, string ContinuationToken)>(

@@ -24,7 +24,7 @@ public class TestStatusToBrushConverter : IValueConverter
                 case ConnectionTestStatus.Warning:
                     color = (Color)ColorConverter.ConvertFromString(StringTable.GetString280());
                     break;
-                case ConnectionTestStatus.Failed:
+                case ConnectionTestStatus.Error:
                     color = (Color)ColorConverter.ConvertFromString(StringTable.GetString268());
                     break;
                 default:

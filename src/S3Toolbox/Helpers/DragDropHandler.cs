@@ -177,7 +177,7 @@ internal sealed partial class DragDropHandler
         // A null target path means the drop goes to the panel's current location rather than a
         // folder.
         if (GetDirectoryItemAt(e.GetPosition(_listView))?.DataContext is FileEntry entry && entry.IsDirectory)
-            targetPath = _panel.Behavior.NormalizePath(entry.Path);
+            targetPath = ((global::App.Core.IPathContext)_panel).NormalizePath(entry.Path);
 
         // In-app panel data is checked before desktop files, so a payload carrying both is treated
         // as a panel transfer.

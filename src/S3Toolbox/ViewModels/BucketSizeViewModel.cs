@@ -9,7 +9,7 @@ namespace S3Toolbox.ViewModels;
 /// <summary>
 /// Total size and count of every object under a bucket.
 /// </summary>
-public class BucketSizeViewModel : ObservableObject
+public partial class BucketSizeViewModel : ObservableObject
 {
     private long objectCount;
     private long totalBytes;
@@ -28,7 +28,7 @@ public class BucketSizeViewModel : ObservableObject
     /// </summary>
     public long TotalBytes { get => totalBytes; private set { if (SetField(ref totalBytes, value)) OnPropertyChanged(StringTable.GetString305()); } }
 
-    public string TotalSizeFormatted => App.Transfers.h.A(TotalBytes, false);
+    public string TotalSizeFormatted => global::App.Transfers.SizeFormatter.Format(TotalBytes, false);
 
     /// <summary>
     /// Also raises a second property change so the button label, which depends on IsCalculating,

@@ -12,14 +12,14 @@ public partial class EditCredentialsViewModel : ObservableObject
     private ConnectionProfile _originalCredential;
 
     private string _name = string.Empty;
-    private StorageType _selectedType = StorageType.AwsS3;
+    private StorageType _selectedType = StorageType.AWSS3;
     private string _accessKey = string.Empty;
     private string _secretKey = string.Empty;
     private string _serviceUrl = string.Empty;
     private string _awsProfile = string.Empty;
     private AwsAuthMethod _selectedAwsAuthMethod = AwsAuthMethod.AccessKey;
     private FtpEncryptionMode _ftpEncryptionMode = FtpEncryptionMode.None;
-    private AzureAuthMethod _selectedAzureAuthMethod = AzureAuthMethod.StorageKey;
+    private AzureAuthMethod _selectedAzureAuthMethod = AzureAuthMethod.AccountKey;
     private AccountScope? _selectedAzureIdentity;
     private bool _isDetectingAzureIdentities;
     private string? _azureIdentityStatus;
@@ -148,14 +148,14 @@ public partial class EditCredentialsViewModel : ObservableObject
     /// </summary>
     private void SyncPortWithConnectionType(StorageType newType)
     {
-        if (newType == StorageType.Scp || newType == StorageType.Sftp)
+        if (newType == StorageType.SCP || newType == StorageType.SFTP)
         {
             // Both FTP defaults map to 22, so Implicit FTP on 990 also becomes 22 when switching
             // to SFTP or SCP.
             if (_port == 21 || _port == 990)
                 Port = 22;
         }
-        else if (newType == StorageType.Ftp && _port == 22)
+        else if (newType == StorageType.FTP && _port == 22)
         {
             // Coming back from SSH lands on 21 even if the encryption mode is Implicit; the
             // encryption sync is what moves it to 990.
@@ -217,9 +217,9 @@ public partial class EditCredentialsViewModel : ObservableObject
         set => SetField(ref _skipCertificateValidation, value);
     }
 
-    public bool IsFtpType => SelectedType == StorageType.Ftp;
-    public bool IsSftpType => SelectedType == StorageType.Sftp;
-    public bool IsScpType => SelectedType == StorageType.Scp;
+    public bool IsFtpType => SelectedType == StorageType.FTP;
+    public bool IsSftpType => SelectedType == StorageType.SFTP;
+    public bool IsScpType => SelectedType == StorageType.SCP;
     public bool IsAzureType => SelectedType == StorageType.AzureBlob;
     public bool IsGcsType => SelectedType == StorageType.GoogleCloudStorage;
     public bool IsWebDavType => SelectedType == StorageType.WebDav;
@@ -227,63 +227,63 @@ public partial class EditCredentialsViewModel : ObservableObject
     public bool ShowSftpFields => IsSftpType;
     public bool ShowScpFields => IsScpType;
     public bool ShowSshFields => IsSftpType || IsScpType;
-    public bool ShowServiceUrl => !IsFtpType && !IsSftpType && !IsScpType && SelectedType != StorageType.AwsS3;
-    public bool ShowManualCredentials => !IsGcsType && !IsAzureType && SelectedType != StorageType.AwsS3;
-    public bool ShowAwsAuthSection => SelectedType == StorageType.AwsS3;
-    public bool ShowAwsAccessKeySection => SelectedType == StorageType.AwsS3 && SelectedAwsAuthMethod == AwsAuthMethod.AccessKey;
-    public bool ShowAwsProfileSection => SelectedType == StorageType.AwsS3 && SelectedAwsAuthMethod == AwsAuthMethod.ProfileName;
+    public bool ShowServiceUrl => !IsFtpType && !IsSftpType && !IsScpType && SelectedType != StorageType.AWSS3;
+    public bool ShowManualCredentials => !IsGcsType && !IsAzureType && SelectedType != StorageType.AWSS3;
+    public bool ShowAwsAuthSection => SelectedType == StorageType.AWSS3;
+    public bool ShowAwsAccessKeySection => SelectedType == StorageType.AWSS3 && SelectedAwsAuthMethod == AwsAuthMethod.AccessKey;
+    public bool ShowAwsProfileSection => SelectedType == StorageType.AWSS3 && SelectedAwsAuthMethod == AwsAuthMethod.AwsProfile;
     public bool ShowSkipCertificateValidation => IsFtpType || IsSftpType || IsScpType || IsWebDavType;
     public bool ShowAzureAuthSection => IsAzureType;
-    public bool ShowAzureSecretSection => IsAzureType && (SelectedAzureAuthMethod == AzureAuthMethod.StorageKey || SelectedAzureAuthMethod == AzureAuthMethod.Sas);
-    public string AzureSecretFieldLabel => SelectedAzureAuthMethod == AzureAuthMethod.Sas ? "SAS token" : "Storage account key";
-    public bool ShowAzureIdentitySection => IsAzureType && SelectedAzureAuthMethod == AzureAuthMethod.AzureIdentity;
-    public bool ShowAzureAccountNameHint => IsAzureType && SelectedAzureAuthMethod != AzureAuthMethod.StorageKey;
+    public bool ShowAzureSecretSection => IsAzureType && (SelectedAzureAuthMethod == AzureAuthMethod.AccountKey || SelectedAzureAuthMethod == AzureAuthMethod.SasToken);
+    public string AzureSecretFieldLabel => SelectedAzureAuthMethod == AzureAuthMethod.SasToken ? "SAS token" : "Storage account key";
+    public bool ShowAzureIdentitySection => IsAzureType && SelectedAzureAuthMethod == AzureAuthMethod.DefaultAzureCredential;
+    public bool ShowAzureAccountNameHint => IsAzureType && SelectedAzureAuthMethod != AzureAuthMethod.AccountKey;
     public string AzureAccountNameLabel => ShowAzureAccountNameHint ? "Storage account name (optional)" : "Storage account name";
     public bool ShowGcsAuthSection => IsGcsType;
     public bool ShowGcsAccessTokenFields => IsGcsType && SelectedGcsAuthMethod == GcsAuthMethod.AccessToken;
-    public bool ShowGcsServiceAccountKeyFields => IsGcsType && SelectedGcsAuthMethod == GcsAuthMethod.ServiceAccountKeyPath;
-    public bool CanLoadGcsProjects => SelectedGcsAuthMethod == GcsAuthMethod.UserBrowserFlow ||
-        (SelectedGcsAuthMethod == GcsAuthMethod.ServiceAccountKeyPath && !string.IsNullOrWhiteSpace(GcsServiceAccountKeyPath)) ||
+    public bool ShowGcsServiceAccountKeyFields => IsGcsType && SelectedGcsAuthMethod == GcsAuthMethod.ServiceAccountJsonKey;
+    public bool CanLoadGcsProjects => SelectedGcsAuthMethod == GcsAuthMethod.ApplicationDefault ||
+        (SelectedGcsAuthMethod == GcsAuthMethod.ServiceAccountJsonKey && !string.IsNullOrWhiteSpace(GcsServiceAccountKeyPath)) ||
         !string.IsNullOrWhiteSpace(SecretKey);
     public string AzureAuthMethodDescription => SelectedAzureAuthMethod switch
     {
-        AzureAuthMethod.Sas => "Uses the service URL and a blob/container SAS token. Sync scope is derived from the URL path.",
-        AzureAuthMethod.AzureIdentity => "Uses the signed-in Azure identity from your current host. Access is still limited by Azure RBAC on the storage account or container.",
-        AzureAuthMethod.StorageKey => "Uses account name and storage key. This method gives account-wide access and is the default.",
+        AzureAuthMethod.SasToken => "Uses the service URL and a blob/container SAS token. Sync scope is derived from the URL path.",
+        AzureAuthMethod.DefaultAzureCredential => "Uses the signed-in Azure identity from your current host. Access is still limited by Azure RBAC on the storage account or container.",
+        AzureAuthMethod.AccountKey => "Uses account name and storage key. This method gives account-wide access and is the default.",
         _ => string.Empty,
     };
     public string AzureAuthMethodTip => SelectedAzureAuthMethod switch
     {
-        AzureAuthMethod.Sas => "Security tip: prefer a scoped SAS over the account key. Include the container, blob, or blob prefix directly in the URL, and rotate it if it is ever exposed.",
-        AzureAuthMethod.AzureIdentity => "Security tip: Azure Identity avoids storing long-lived secrets, but it inherits the caller's Azure role assignments. Restrict access with least-privilege RBAC such as Storage Blob Data Contributor.",
-        AzureAuthMethod.StorageKey => "Security tip: storage account keys grant full account access. Prefer Azure Identity for managed hosts or an account URL plus scoped SAS token when possible, and rotate account keys when sharing this profile.",
+        AzureAuthMethod.SasToken => "Security tip: prefer a scoped SAS over the account key. Include the container, blob, or blob prefix directly in the URL, and rotate it if it is ever exposed.",
+        AzureAuthMethod.DefaultAzureCredential => "Security tip: Azure Identity avoids storing long-lived secrets, but it inherits the caller's Azure role assignments. Restrict access with least-privilege RBAC such as Storage Blob Data Contributor.",
+        AzureAuthMethod.AccountKey => "Security tip: storage account keys grant full account access. Prefer Azure Identity for managed hosts or an account URL plus scoped SAS token when possible, and rotate account keys when sharing this profile.",
         _ => string.Empty,
     };
     public string AwsAuthMethodDescription => SelectedAwsAuthMethod switch
     {
-        AwsAuthMethod.ProfileName => "Uses a named profile from your local AWS shared config. No stored secrets in this credential.",
-        AwsAuthMethod.SsoLogin => "Uses AWS IAM Identity Center / SSO. Access is granted through your SSO session, no long-lived keys needed.",
+        AwsAuthMethod.AwsProfile => "Uses a named profile from your local AWS shared config. No stored secrets in this credential.",
+        AwsAuthMethod.DefaultCredentials => "Uses AWS IAM Identity Center / SSO. Access is granted through your SSO session, no long-lived keys needed.",
         AwsAuthMethod.AccessKey => "Uses a stored Access Key ID and Secret Access Key.",
         _ => string.Empty,
     };
     public string AwsAuthMethodTip => SelectedAwsAuthMethod switch
     {
-        AwsAuthMethod.ProfileName => "Security tip: profiles keep secrets off this credential record. Use scoped IAM user or role profiles and rotate keys in the AWS shared credentials file.",
-        AwsAuthMethod.SsoLogin => "Security tip: SSO issues short-lived tokens that refresh automatically. Prefer it over static AWS keys for interactive desktop access.",
+        AwsAuthMethod.AwsProfile => "Security tip: profiles keep secrets off this credential record. Use scoped IAM user or role profiles and rotate keys in the AWS shared credentials file.",
+        AwsAuthMethod.DefaultCredentials => "Security tip: SSO issues short-lived tokens that refresh automatically. Prefer it over static AWS keys for interactive desktop access.",
         AwsAuthMethod.AccessKey => "Security tip: access keys are long-lived. Prefer an AWS SSO profile or IAM role for interactive use, and scope keys to the minimum bucket and actions required.",
         _ => string.Empty,
     };
     public string GcsAuthMethodDescription => SelectedGcsAuthMethod switch
     {
-        GcsAuthMethod.UserBrowserFlow => "Opens a browser for Google sign-in. You grant access to all GCS buckets and projects your account can read.",
-        GcsAuthMethod.ServiceAccountKeyPath => "Uses a service account JSON key file. The key's project_id is also used as the target project.",
+        GcsAuthMethod.ApplicationDefault => "Opens a browser for Google sign-in. You grant access to all GCS buckets and projects your account can read.",
+        GcsAuthMethod.ServiceAccountJsonKey => "Uses a service account JSON key file. The key's project_id is also used as the target project.",
         GcsAuthMethod.AccessToken => "Uses an OAuth 2.0 access token (bearer). Select a project and optionally scope the sync to a specific bucket.",
         _ => string.Empty,
     };
     public string GcsAuthMethodTip => SelectedGcsAuthMethod switch
     {
-        GcsAuthMethod.UserBrowserFlow => "Security tip: interactive browser sign-in is convenient for desktop use. Prefer a service account key for unattended jobs, and never commit key files or tokens to source control.",
-        GcsAuthMethod.ServiceAccountKeyPath => "Security tip: service account keys are static credentials—store the JSON file on approved local storage, restrict its path, and grant the minimum IAM roles your buckets need.",
+        GcsAuthMethod.ApplicationDefault => "Security tip: interactive browser sign-in is convenient for desktop use. Prefer a service account key for unattended jobs, and never commit key files or tokens to source control.",
+        GcsAuthMethod.ServiceAccountJsonKey => "Security tip: service account keys are static credentials—store the JSON file on approved local storage, restrict its path, and grant the minimum IAM roles your buckets need.",
         GcsAuthMethod.AccessToken => "Security tip: access tokens expire quickly. Store credentials in a Google Cloud service account with least-privilege IAM, keep token JSON out of shared storage, and avoid local workstation compromise.",
         _ => string.Empty,
     };
@@ -340,7 +340,7 @@ public partial class EditCredentialsViewModel : ObservableObject
         // only for their own type. Save ignores it unless the type is GCS.
         GcsBucketName = credential.BucketName ?? string.Empty;
         AzureBucketName = credential.IsAzureBlob ? (credential.BucketName ?? string.Empty) : string.Empty;
-        S3BucketName = credential.Type == StorageType.AwsS3 ? (credential.BucketName ?? string.Empty) : string.Empty;
+        S3BucketName = credential.Type == StorageType.AWSS3 ? (credential.BucketName ?? string.Empty) : string.Empty;
         SkipCertificateValidation = credential.SkipCertificateValidation;
         SelectedAzureAuthMethod = credential.AzureAuthMethod;
         SelectedGcsAuthMethod = credential.GcsAuthMethod;
@@ -443,11 +443,11 @@ public partial class EditCredentialsViewModel : ObservableObject
         {
             // With identity sign-in, either an account name or an account URL is enough to locate
             // the account, and no secret is required.
-            if (SelectedAzureAuthMethod == AzureAuthMethod.AzureIdentity)
+            if (SelectedAzureAuthMethod == AzureAuthMethod.DefaultAzureCredential)
                 return !string.IsNullOrWhiteSpace(AccessKey) || !string.IsNullOrWhiteSpace(ServiceUrl);
 
             // SAS also accepts a name or a URL, but the token itself is mandatory.
-            if (SelectedAzureAuthMethod == AzureAuthMethod.Sas)
+            if (SelectedAzureAuthMethod == AzureAuthMethod.SasToken)
                 return (!string.IsNullOrWhiteSpace(AccessKey) || !string.IsNullOrWhiteSpace(ServiceUrl)) &&
                        !string.IsNullOrWhiteSpace(SecretKey);
 
@@ -460,12 +460,12 @@ public partial class EditCredentialsViewModel : ObservableObject
             return (!string.IsNullOrWhiteSpace(AccessKey) || !string.IsNullOrWhiteSpace(GcsBucketName)) &&
                    CanLoadGcsProjects;
 
-        if (SelectedType == StorageType.AwsS3)
+        if (SelectedType == StorageType.AWSS3)
         {
             return SelectedAwsAuthMethod switch
             {
-                AwsAuthMethod.ProfileName => !string.IsNullOrWhiteSpace(AwsProfile),
-                AwsAuthMethod.SsoLogin => true,
+                AwsAuthMethod.AwsProfile => !string.IsNullOrWhiteSpace(AwsProfile),
+                AwsAuthMethod.DefaultCredentials => true,
                 _ => !string.IsNullOrWhiteSpace(AccessKey) && !string.IsNullOrWhiteSpace(SecretKey),
             };
         }
@@ -532,8 +532,8 @@ public partial class EditCredentialsViewModel : ObservableObject
         AccessKey = AccessKey,
         SecretKey = SecretKey,
         ServiceUrl = ServiceUrl,
-        AwsAuthMethod = SelectedType == StorageType.AwsS3 ? SelectedAwsAuthMethod : AwsAuthMethod.AccessKey,
-        AwsProfile = SelectedType == StorageType.AwsS3 && SelectedAwsAuthMethod == AwsAuthMethod.ProfileName
+        AwsAuthMethod = SelectedType == StorageType.AWSS3 ? SelectedAwsAuthMethod : AwsAuthMethod.AccessKey,
+        AwsProfile = SelectedType == StorageType.AWSS3 && SelectedAwsAuthMethod == AwsAuthMethod.AwsProfile
             ? AwsProfile
             : null,
         FtpEncryptionMode = FtpEncryptionMode,
@@ -543,7 +543,7 @@ public partial class EditCredentialsViewModel : ObservableObject
         FtpStartingFolder = (IsFtpType || IsSftpType || IsScpType) ? FtpStartingFolder : null,
         SshPrivateKeyPath = (IsSftpType || IsScpType) ? SshPrivateKeyPath : null,
         SkipCertificateValidation = (IsFtpType || IsSftpType || IsScpType || IsWebDavType) && SkipCertificateValidation,
-        AzureAuthMethod = IsAzureType ? SelectedAzureAuthMethod : AzureAuthMethod.StorageKey,
+        AzureAuthMethod = IsAzureType ? SelectedAzureAuthMethod : AzureAuthMethod.AccountKey,
         AzureCredentialSource = ShowAzureIdentitySection ? SelectedAzureIdentity!.SourceKey : null,
         AzureTenantId = ShowAzureIdentitySection ? SelectedAzureIdentity!.TenantId : null,
         AzureSubscriptionId = ShowAzureIdentitySection ? SelectedAzureIdentity!.SubscriptionId : null,
@@ -551,7 +551,7 @@ public partial class EditCredentialsViewModel : ObservableObject
         GcsServiceAccountKeyPath = string.IsNullOrWhiteSpace(GcsServiceAccountKeyPath) ? null : GcsServiceAccountKeyPath,
         BucketName = IsGcsType && !string.IsNullOrWhiteSpace(GcsBucketName) ? GcsBucketName.Trim() :
             IsAzureType && !string.IsNullOrWhiteSpace(AzureBucketName) ? AzureBucketName.Trim() :
-            SelectedType == StorageType.AwsS3 && !string.IsNullOrWhiteSpace(S3BucketName) ? S3BucketName.Trim() : null,
+            SelectedType == StorageType.AWSS3 && !string.IsNullOrWhiteSpace(S3BucketName) ? S3BucketName.Trim() : null,
         CreatedAt = _originalCredential.CreatedAt,
         LastModifiedAt = DateTime.UtcNow,
     };
@@ -566,7 +566,7 @@ public partial class EditCredentialsViewModel : ObservableObject
         if (string.IsNullOrWhiteSpace(googleCredential.ProjectId))
         {
             TestResult = "The service account key does not contain project_id.";
-            TestStatus = ConnectionTestStatus.Failed;
+            TestStatus = ConnectionTestStatus.Error;
             return;
         }
 

@@ -107,7 +107,7 @@ public partial class MainWindowViewModel : ObservableObject
     public ListCollectionView AvailableCredentialsView => _availableCredentialsView;
 
     /// <summary>Gets the currently active (focused) panel.</summary>
-    public StoragePanelViewModel get_ActivePanel() => _activePanel;
+    public StoragePanelViewModel ActivePanel { get => _activePanel; set => _activePanel = value; }
 
     /// <summary>Refresh both left and right panel directory listings.</summary>
     public RelayCommand RefreshBothCommand { get; }

@@ -43,8 +43,8 @@ public partial class StoragePanelViewModel : ObservableObject, IExplorerView, IP
     public ObservableCollection<FileEntry> Files { get; } = [];
     public ObservableCollection<FileEntry> SelectedFiles { get; } = [];
     public PaginationController Pagination { get; }
-    public FolderNavigator Breadcrumbs { get; } = new();
-    public SortableFileList Sort { get; } = new();
+    public FolderNavigator Breadcrumbs { get; }
+    public SortableFileList Sort { get; }
 
     public FileEntry? SelectedFile
     {
@@ -177,8 +177,8 @@ public partial class StoragePanelViewModel : ObservableObject, IExplorerView, IP
             // SFTP, SCP and WebDAV connections use absolute POSIX paths and everything else uses
             // plain Unix paths.
             if (!Behavior.StripDrivePrefix)
-                return CurrentCredentials is { IsFtp: true } or { IsSftp: true } or { IsScp: true } or { IsWebDav: true } ? LocationStyle.PosixAbsolute : LocationStyle.Unix;
-            return LocationStyle.WindowsDrive;
+                return CurrentCredentials is { IsFtp: true } or { IsSftp: true } or { IsScp: true } or { IsWebDav: true } ? LocationStyle.SingleRoot : LocationStyle.NamedBucket;
+            return LocationStyle.DrivePath;
         }
     }
 
@@ -193,7 +193,7 @@ public partial class StoragePanelViewModel : ObservableObject, IExplorerView, IP
     // IExplorerView
     bool IExplorerView.SupportsPagination => Behavior.SupportsPagination;
     ITransferQueue? IExplorerView.TransferService => _transfer;
-    Task<(IEnumerable<FileEntry> Items, string? NextToken)> IExplorerView.LoadPageAsync(string? parentPath, int pageSize, string? continuationToken)
+    Task<(IEnumerable<FileEntry>, string?)> IExplorerView.LoadPageAsync(string? parentPath, int pageSize, string? continuationToken)
     {
         return Behavior.ListPageAsync(_s3, CurrentCredentials, CurrentBucket, parentPath, pageSize, continuationToken);
     }

@@ -65,7 +65,7 @@ public partial class SyncPreviewViewModel : ObservableObject
         get => Mode == SyncMode.Mirror;
         // Setting false always selects KeepNewer, so the two-way binding can only ever produce one
         // of these two modes.
-        set { if (value) Mode = SyncMode.Mirror; else Mode = SyncMode.KeepNewer; }
+        set { if (value) Mode = SyncMode.Mirror; else Mode = SyncMode.Update; }
     }
 
     public string ModeDisplay => Mode == SyncMode.Mirror ? "deletes removed" : "keep newer";

@@ -9,17 +9,17 @@ public partial class SaveSyncProfileNameWindow : Window
     /// <summary>
     /// Anything other than the first radio checked, including neither, reads as Mirror.
     /// </summary>
-    public SyncMode SyncMode => SyncModeFirstRadio.IsChecked == true ? SyncMode.Add : SyncMode.Mirror;
+    public SyncMode SyncMode => SyncModeFirstRadio.IsChecked == true ? SyncMode.Update : SyncMode.Mirror;
     public bool UseChecksum => UseChecksumCheckBox.IsChecked == true;
 
     public SaveSyncProfileNameWindow(string initialName = "",
-                                     SyncMode initialMode = SyncMode.Add,
+                                     SyncMode initialMode = SyncMode.Update,
                                      bool initialUseChecksum = false)
     {
         InitializeComponent();
         ProfileNameTextBox.Text           = initialName;
         // A mode other than Add or Mirror leaves both radios unchecked.
-        SyncModeFirstRadio.IsChecked      = initialMode == SyncMode.Add;
+        SyncModeFirstRadio.IsChecked      = initialMode == SyncMode.Update;
         SyncModeSecondRadio.IsChecked     = initialMode == SyncMode.Mirror;
         UseChecksumCheckBox.IsChecked     = initialUseChecksum;
         // Setting Text above already ran Name_Changed, so Save starts enabled for a non-blank

@@ -1,0 +1,11 @@
+namespace App.Core
+{
+    public partial class EmulatorHost
+    {
+        public ValueTask DisposeAsync()
+        {
+            Dispose();
+            return ValueTask.CompletedTask;
+        }
+    }
+}

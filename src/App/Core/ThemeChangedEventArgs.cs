@@ -1,0 +1,11 @@
+namespace S3Toolbox.Services.Interfaces;
+
+public class ThemeChangedEventArgs : EventArgs
+{
+    public ThemeChangedEventArgs(AppTheme theme)
+    {
+        Theme = theme;
+    }
+
+    public AppTheme Theme { get; }
+}

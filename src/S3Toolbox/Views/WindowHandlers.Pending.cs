@@ -1,0 +1,20 @@
+using System.Windows;
+
+namespace S3Toolbox.Views;
+
+public partial class SettingsWindow
+{
+    private void OnLoaded(object sender, RoutedEventArgs e) => throw new NotImplementedException("Settings, theme, About, Help, update check and alert dialogs");
+}
+
+public partial class SyncPreviewWindow
+{
+    private void OnLoaded(object sender, RoutedEventArgs e) => throw new NotImplementedException("Sync: preview, run, progress, cancel, and saved sync profiles");
+    private void ColumnHeader_Click(object sender, RoutedEventArgs e) => throw new NotImplementedException("Sync: preview, run, progress, cancel, and saved sync profiles");
+}
+
+public partial class SyncProfilesWindow
+{
+    private void OnLoaded(object sender, RoutedEventArgs e) => throw new NotImplementedException("Sync: preview, run, progress, cancel, and saved sync profiles");
+    private void ProfileAction_Click(object sender, RoutedEventArgs e) => throw new NotImplementedException("Sync: preview, run, progress, cancel, and saved sync profiles");
+}
