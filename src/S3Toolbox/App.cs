@@ -2,7 +2,11 @@ using System;
 using System.Windows;
 using System.Windows.Threading;
 using Microsoft.Extensions.DependencyInjection;
+using App.Core;
 using App.Resources;
+using App.Storage;
+using App.Transfers2;
+using S3Toolbox.Services;
 using S3Toolbox.ViewModels;
 using S3Toolbox.Views;
 
@@ -43,6 +47,46 @@ namespace S3Toolbox
             App application = new App();
             application.InitializeComponent();
             application.Run();
+        }
+
+        /// <summary>
+        /// Builds every service once for the whole process, then the main window from them.
+        /// </summary>
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            base.OnStartup(e);
+            DispatcherUnhandledException += HandleUnhandledException;
+
+            var services = new ServiceCollection();
+            services.AddSingleton<IStorageOperations, StorageRouter>();
+            services.AddSingleton<IConnectionCatalog, CredentialStore>();
+            services.AddSingleton<IProfileStore, SettingsStore>();
+            services.AddSingleton<ILicenseService, LicenseClient>();
+            services.AddSingleton<TransferManager>();
+            services.AddSingleton<ITransferQueue>(sp => sp.GetRequiredService<TransferManager>());
+            services.AddSingleton<EmulatorHost>();
+            services.AddSingleton<IRestApiClient, HttpStorageClient>();
+            services.AddSingleton<IObjectOperations, TransferService>();
+            services.AddSingleton<IThemeService, ThemeService>();
+            services.AddSingleton<IBookmarkStore, SyncProfileStore>();
+            services.AddSingleton<IAccountInfoProvider, UpdateInfoProvider>();
+            services.AddSingleton<IObjectMetadataStore, BucketMetadataStore>();
+            services.AddSingleton<MainWindowViewModel>();
+            services.AddSingleton<MainWindow>();
+            _serviceProvider = services.BuildServiceProvider();
+
+            MainWindow mainWindow = _serviceProvider.GetRequiredService<MainWindow>();
+            MainWindow = mainWindow;
+            mainWindow.Show();
+        }
+
+        /// <summary>
+        /// Disposing the provider disposes the services it built, which stops the emulator process.
+        /// </summary>
+        protected override void OnExit(ExitEventArgs e)
+        {
+            (_serviceProvider as IDisposable)?.Dispose();
+            base.OnExit(e);
         }
 
         /// <summary>
