@@ -56,6 +56,7 @@ namespace App.Core
         Task RefreshAsync();
         Task<ActivationResult> ValidateAsync(string licenseKey);
         Task<ActivationResult> ActivateAsync(string licenseKey, string email);
+        Task<ActivationResult> StartTrialAsync(string customerName, string customerEmail);
         Task DeactivateAsync();
         Task ReloadCachedAsync();
     }

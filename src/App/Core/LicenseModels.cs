@@ -25,7 +25,8 @@ public class LicenseRecord
 }
 
 /// <summary>
-/// The claims carried in a signed licence key.
+/// The claims carried in a signed licence key. Whether it is a trial is read from the tier;
+/// revocation is the server's answer, not a claim.
 /// </summary>
 public class LicenseData
 {
@@ -37,12 +38,6 @@ public class LicenseData
 
     [JsonPropertyName("expires_at")]
     public DateTimeOffset? ExpiresAt { get; set; }
-
-    [JsonPropertyName("revoked")]
-    public bool Revoked { get; set; }
-
-    [JsonPropertyName("trial")]
-    public bool IsTrial { get; set; }
 }
 
 /// <summary>

@@ -140,13 +140,14 @@ namespace App.Storage
             // Only trials go stale offline; a trial whose last check was longer ago than
             // offlineGrace is lapsed even before its expiry. With a 7-day grace, a trial last
             // checked 8 days ago counts as lapsed, while one checked 6 days ago passes on to the
-            // key comparison below.
+            // trial check below.
             if (isTrial && lastValidatedAt is { } dateTimeOffset2 && now - dateTimeOffset2 > offlineGrace)
             {
                 return SlotKind.Senary;
             }
 
-            if (!(licenseKey == StringTable.GetString9()))
+            // A trial in force is Secondary and any other valid licence Tertiary.
+            if (!isTrial)
             {
                 return SlotKind.Tertiary;
             }
@@ -201,7 +202,7 @@ namespace App.Storage
             }
         }
 
-        private static byte[] Base64UrlDecode(string value)
+        internal static byte[] Base64UrlDecode(string value)
         {
             var text = value.Replace('-', '+').Replace('_', '/');
             // Base64url drops the trailing padding, so it is restored from the length mod 4. For
