@@ -94,18 +94,21 @@ namespace App.Storage
                 return ActivationResult.Failed(InvalidKeyMessage);
             }
 
-            var current = _record is not null && _record.LicenseKey == licenseKey;
+            var record = _record;
+            var current = record is not null && record.LicenseKey == licenseKey;
             ActivationResult result;
             try
             {
                 using var response = await PostAsync("validate", new ValidateRequest(claims!.LicenseId, MachineInfo.GetFingerprint()));
+                // A licence removed or replaced while the request ran is left alone.
+                current = current && ReferenceEquals(record, _record);
                 if (response.IsSuccessStatusCode)
                 {
                     if (current)
                     {
-                        _record.LastValidatedAt = DateTimeOffset.UtcNow;
+                        record.LastValidatedAt = DateTimeOffset.UtcNow;
                         _stale = false;
-                        SaveRecord(_record);
+                        SaveRecord(record);
                     }
                     result = ActivationResult.Succeeded();
                 }
@@ -124,7 +127,7 @@ namespace App.Storage
                 result = ActivationResult.Failed(ex.Message);
             }
 
-            if (current)
+            if (current && ReferenceEquals(record, _record))
             {
                 UpdateStatus(true);
             }
