@@ -16,7 +16,34 @@ namespace S3Toolbox
             return null;
         }
 
-        private void Window_Loaded(object sender, RoutedEventArgs e) => throw new NotImplementedException("Browse two panels: connections, buckets, folders, paths, paging, sorting, local files");
+        private bool _locationsSaved;
+
+        /// <summary>
+        /// Loads the connections and reopens the panels' last locations; closing keeps them.
+        /// </summary>
+        private async void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            Closing += Window_Closing;
+            await _viewModel.LoadAsync();
+        }
+
+        /// <summary>
+        /// The first close waits for the locations to be saved, then closes again.
+        /// </summary>
+        private async void Window_Closing(object? sender, System.ComponentModel.CancelEventArgs e)
+        {
+            if (_locationsSaved) return;
+            e.Cancel = true;
+            _locationsSaved = true;
+            try
+            {
+                await _viewModel.SaveLocationsAsync();
+            }
+            finally
+            {
+                Close();
+            }
+        }
 
         private void Window_CheckForUpdates(object sender, RoutedEventArgs e) => throw new NotImplementedException("Settings, theme, About, Help, update check and alert dialogs");
 

@@ -183,33 +183,54 @@ namespace App.Storage
 
         public Task DeleteObjectAsync(ConnectionProfile connection, string containerName, string key)
         {
-            // A missing file is silently ignored.
+            // A folder goes with everything in it; a missing file or folder is silently ignored.
             if (File.Exists(key)) File.Delete(key);
+            else if (Directory.Exists(key)) Directory.Delete(key, true);
             return Task.CompletedTask;
         }
 
+        /// <summary>
+        /// The key is the full path of the new folder; an existing folder is left as it is.
+        /// </summary>
         public Task CreateFolderAsync(ConnectionProfile connection, string containerName, string key)
         {
-            if (Directory.Exists(key)) Directory.Delete(key, true);
+            Directory.CreateDirectory(key);
             return Task.CompletedTask;
         }
 
+        /// <summary>
+        /// Copies a file, or a folder with everything in it, leaving the source in place; an
+        /// existing target file is overwritten.
+        /// </summary>
         public Task CopyObjectAsync(ConnectionProfile connection, string containerName, string oldKey, string newKey)
+        {
+            if (File.Exists(oldKey)) File.Copy(oldKey, newKey, true);
+            else if (Directory.Exists(oldKey)) CopyDirectory(oldKey, newKey);
+            return Task.CompletedTask;
+        }
+
+        private static void CopyDirectory(string source, string target)
+        {
+            Directory.CreateDirectory(target);
+            foreach (var file in Directory.GetFiles(source)) File.Copy(file, Path.Combine(target, Path.GetFileName(file)), true);
+            foreach (var dir in Directory.GetDirectories(source)) CopyDirectory(dir, Path.Combine(target, Path.GetFileName(dir)));
+        }
+
+        public Task MoveObjectAsync(ConnectionProfile connection, string containerName, string oldKey, string newKey)
         {
             if (File.Exists(oldKey)) File.Move(oldKey, newKey);
             else if (Directory.Exists(oldKey)) Directory.Move(oldKey, newKey);
             return Task.CompletedTask;
         }
 
-        public Task MoveObjectAsync(ConnectionProfile connection, string containerName, string oldKey, string newKey)
+        /// <summary>
+        /// Renames the file or folder oldName inside the folder path (a full path, or empty for the
+        /// drive root given as containerName) to newName, in place.
+        /// </summary>
+        public Task RenameObjectAsync(ConnectionProfile connection, string containerName, string path, string oldName, string newName)
         {
-            return CopyObjectAsync(connection, containerName, oldKey, newKey);
-        }
-
-        public Task RenameObjectAsync(ConnectionProfile connection, string containerName, string oldKey, string newBucket, string newKey)
-        {
-            File.Copy(oldKey, newKey, true);
-            return Task.CompletedTask;
+            var folder = Path.Combine(containerName, path ?? string.Empty);
+            return MoveObjectAsync(connection, containerName, Path.Combine(folder, oldName), Path.Combine(folder, newName));
         }
 
         /// <summary>

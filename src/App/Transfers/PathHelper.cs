@@ -24,7 +24,7 @@ internal static class PathHelper
             }
             case S3Toolbox.Helpers.LocationStyle.DrivePath:
             {
-                // FTP paths are absolute, so a non-empty path replaces the root outright.
+                // Drive paths are absolute, so a non-empty path replaces the root outright.
                 return string.IsNullOrEmpty(path) ? root : path;
             }
             default:
@@ -70,17 +70,10 @@ internal static class PathHelper
         }
 
         var normalized = trimmed.Replace('/', separator).Replace('\\', separator);
-        if (style == S3Toolbox.Helpers.LocationStyle.NamedBucket)
-        {
-            var separatorText = separator.ToString();
-            var inner = normalized.Trim(separator);
 
-            // For S3 the first part is always the separator; "/a/b" gives ("/", "a/b/").
-            return inner.Length == 0 ? (separatorText, null) : (separatorText, inner + separator);
-        }
-
-        // With a default root, the whole input is the rest, kept with a trailing separator.
-        if (!string.IsNullOrEmpty(defaultRoot))
+        // With a default root, the whole input is the rest, kept with a trailing separator. A
+        // named-bucket location names its bucket first, so it never takes the default root.
+        if (style != S3Toolbox.Helpers.LocationStyle.NamedBucket && !string.IsNullOrEmpty(defaultRoot))
         {
             var remainder = normalized.TrimStart(separator).Trim();
 

@@ -156,6 +156,7 @@ public partial class MainWindowViewModel : ObservableObject
         target.AccessKey = source.AccessKey;
         target.SecretKey = source.SecretKey;
         target.ServiceUrl = source.ServiceUrl;
+        target.Region = source.Region;
         target.AwsProfile = source.AwsProfile;
         target.AwsAuthMethod = source.AwsAuthMethod;
         target.FtpEncryptionMode = source.FtpEncryptionMode;

@@ -14,6 +14,7 @@ public partial class StoragePanelViewModel
         Pagination = new PaginationController(this, new PaginationConfiguration { PageSize = PaginationConfiguration.DefaultPageSize });
         Breadcrumbs = new FolderNavigator(this);
         Sort = new SortableFileList(this);
+        Pagination.Navigated += (_, _) => Breadcrumbs.Update();
 
         NavigateUpCommand = new RelayCommand(NavigateUp, CanNavigateUp);
         NavigateToItemCommand = new TypedRelayCommand<FileEntry?>(NavigateToItem);

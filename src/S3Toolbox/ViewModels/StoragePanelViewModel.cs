@@ -52,10 +52,14 @@ public partial class StoragePanelViewModel : ObservableObject, IExplorerView, IP
         set => SetField(ref _selectedFile, value);
     }
 
+    /// <summary>
+    /// Picking a connection in the panel's list opens it through SwitchAccountAsync, which stores
+    /// it; a cleared selection leaves the panel as it is.
+    /// </summary>
     public ConnectionProfile? CurrentCredentials
     {
         get => _currentCredentials;
-        set => SetField(ref _currentCredentials, value);
+        set { if (value != null && value != _currentCredentials) _ = SwitchAccountAsync(value, awaitNavigation: false); }
     }
 
     /// <summary>
