@@ -1,5 +1,9 @@
+using System.Text.Json;
 using System.Windows;
 using System.Windows.Media;
+using App.Core;
+using App.Transfers;
+using S3Toolbox.Views;
 
 namespace S3Toolbox
 {
@@ -18,8 +22,35 @@ namespace S3Toolbox
 
         private void Window_Loaded(object sender, RoutedEventArgs e) => throw new NotImplementedException("Browse two panels: connections, buckets, folders, paths, paging, sorting, local files");
 
-        private void Window_CheckForUpdates(object sender, RoutedEventArgs e) => throw new NotImplementedException("Settings, theme, About, Help, update check and alert dialogs");
+        /// <summary>
+        /// Offers the website when the endpoint names a newer version than the running one; a
+        /// failed check is reported, not taken as up to date.
+        /// </summary>
+        private async void Window_CheckForUpdates(object sender, RoutedEventArgs e)
+        {
+            const string title = "Check for updates";
+            Version latest;
+            try
+            {
+                UpdateInfo info = await this._accountInfoProvider.GetAccountInfoAsync();
+                latest = Version.Parse(info.LatestVersion);
+            }
+            catch (Exception ex) when (ex is HttpRequestException or TaskCanceledException or JsonException or InvalidDataException or FormatException or ArgumentException or OverflowException)
+            {
+                AlertDialog.ShowError(ex.Message, title, this);
+                return;
+            }
+            if (VersionInfo.IsNewer(latest, VersionInfo.Current))
+            {
+                this.ShowUpdateNotice();
+                return;
+            }
+            AlertDialog.Show(title, "You have the latest version (" + VersionInfo.Display + ").", AlertKind.Info, this, false, "OK", string.Empty);
+        }
 
-        private void Window_Help(object sender, RoutedEventArgs e) => throw new NotImplementedException("Settings, theme, About, Help, update check and alert dialogs");
+        private void Window_Help(object sender, RoutedEventArgs e)
+        {
+            OpenWebsite();
+        }
     }
 }

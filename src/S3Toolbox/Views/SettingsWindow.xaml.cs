@@ -15,7 +15,7 @@ public partial class SettingsWindow : Window
     }
 
     /// <summary>
-    /// Closing from a Closed handler would act on a window that is already closed.
+    /// The window is already closed here, so it only lets go of the view model's event.
     /// </summary>
-    private void OnClosed(object? _, EventArgs __) => Close();
+    private void OnClosed(object? _, EventArgs __) => _viewModel.RestartRequired -= OnRestartRequired;
 }
