@@ -26,6 +26,16 @@ public class SyncItem
     public string RelativePath { get; set; } = string.Empty;
     public long Size { get; set; }
     public DateTime LastModified { get; set; }
+
+    /// <summary>
+    /// The file differs at the destination and the destination's copy is the newer one.
+    /// </summary>
+    public bool NewerAtDestination { get; set; }
+
+    /// <summary>
+    /// Mirror copies every differing file; Update keeps a destination file that is newer.
+    /// </summary>
+    public bool IsCopiedIn(SyncMode mode) => mode == SyncMode.Mirror || !NewerAtDestination;
 }
 
 /// <summary>
@@ -34,6 +44,10 @@ public class SyncItem
 /// </summary>
 public class SyncResult
 {
+    /// <summary>
+    /// Source files missing or different at the destination; SyncItem.IsCopiedIn tells which of
+    /// them a mode copies.
+    /// </summary>
     public List<SyncItem> CopyItems { get; set; } = new();
     public List<SyncItem> DeleteItems { get; set; } = new();
     public int UnchangedCount { get; set; }

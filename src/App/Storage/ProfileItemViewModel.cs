@@ -18,6 +18,21 @@ public class ProfileItemViewModel : ObservableObject
 
     public SyncPairProfile Profile => _profile;
 
+    /// <summary>
+    /// Labels both ends through the given connections; a connection id that is neither the local
+    /// one nor among them marks the credentials as missing.
+    /// </summary>
+    public ProfileItemViewModel(SyncPairProfile profile, IReadOnlyList<ConnectionProfile> connections)
+    {
+        _profile = profile;
+        SourceDisplay = FormatLocation(profile.SourceConnectionId, profile.SourceRoot, profile.SourcePath, connections);
+        DestDisplay = FormatLocation(profile.DestConnectionId, profile.DestRoot, profile.DestPath, connections);
+        _credsMissing = !IsKnown(profile.SourceConnectionId, connections) || !IsKnown(profile.DestConnectionId, connections);
+    }
+
+    private static bool IsKnown(string connectionId, IReadOnlyList<ConnectionProfile> connections) =>
+        connectionId == StringTable.GetString138() || connections.Any(c => c.Id == connectionId);
+
     public string ModeDisplay => Profile.Mode == SyncMode.Mirror ? "deletes removed" : "keep newer";
 
     public string SourceDisplay { get; private set; }

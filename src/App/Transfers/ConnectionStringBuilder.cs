@@ -28,6 +28,33 @@ public static class ConnectionStringBuilder
         profile.Type != StorageType.FTP &&
         profile.Type != StorageType.GoogleCloudStorage;
 
+    /// <summary>
+    /// The emulator's source string for one location. A local profile gives its plain path; any
+    /// other kind gives its handler key followed by ",key=value" pairs (values in double quotes,
+    /// inner quotes doubled), with the root and path joined on by JoinPathSegments. A kind with no
+    /// builder throws NotSupportedException.
+    /// </summary>
+    public static string BuildSource(ConnectionProfile profile, string root, string path)
+    {
+        if (profile.IsLocal)
+        {
+            return JoinPathSegments(string.Empty, root, path);
+        }
+
+        var (extKey, props) = profile.Type switch
+        {
+            StorageType.AWSS3 => BuildAwsProperties(profile, "AWS"),
+            StorageType.CustomS3 => BuildS3CompatibleProperties(profile),
+            StorageType.FTP => BuildFtpProperties(profile),
+            StorageType.SFTP or StorageType.SCP => BuildSftpProperties(profile),
+            StorageType.AzureBlob => BuildAzureProperties(profile),
+            StorageType.GoogleCloudStorage => BuildGcsProperties(profile),
+            _ => throw new NotSupportedException($"{profile.Type} connections cannot be synced.")
+        };
+        var source = extKey + string.Concat(props.Select(p => $",{p.Key}=\"{(p.Value ?? string.Empty).Replace("\"", "\"\"")}\""));
+
+        return JoinPathSegments(source, root, path);
+    }
     
     /// <summary>
     /// Maps an S3 profile to the external tool's keys; the returned ExtKey tells which handler to

@@ -40,6 +40,7 @@ namespace App.Transfers2
             var text2 = StoragePaths.ResolveLocation(options.DstCredentials, options.DstBucket, options.DstPath, StringTable.GetString579());
             var model = new TransferJob
             {
+                Id = Guid.NewGuid().ToString("N"),
                 FileName = string.Concat(StringTable.GetString580(), text, StringTable.GetString466(), text2),
                 TransferType = S3Toolbox.Models.TransferType.Sync,
                 IsIndeterminate = false
@@ -48,7 +49,7 @@ namespace App.Transfers2
             // token, and it is stored on the job so the queue can cancel it later.
             var cancellationSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
             model.CancellationSource = cancellationSource;
-            transferQueue.RemoveTransfer(model);
+            transferQueue.Enqueue(model);
             // The run is not awaited, so the job is returned at once while the transfer continues
             // in the background; errors inside the run do not reach this caller.
             _ = RunTransferAsync(model, options, cancellationSource.Token);

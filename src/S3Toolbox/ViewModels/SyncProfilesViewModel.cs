@@ -22,10 +22,39 @@ public class SyncProfilesViewModel : ObservableObject
     private Action<SyncPairProfile>? _requestRun;
     private Action? _requestAdd;
 
+    public SyncProfilesViewModel(IBookmarkStore profilesService, IConnectionCatalog credentialManager, Action<SyncPairProfile>? requestEdit = null, Action<SyncPairProfile>? requestRun = null, Action? requestAdd = null)
+    {
+        _profilesService = profilesService;
+        _credentialManager = credentialManager;
+        _requestEdit = requestEdit;
+        _requestRun = requestRun;
+        _requestAdd = requestAdd;
+        DeleteCommand = new TypedRelayCommand<ProfileItemViewModel?>(d => { if (d != null) DeleteProfile(d); });
+    }
+
+    /// <summary>
+    /// Rebuilds the rows from the saved profiles, each labelled through the saved connections.
+    /// </summary>
+    public async Task LoadAsync()
+    {
+        var connections = (await _credentialManager.GetConnectionsAsync()).ToList();
+        var profiles = await _profilesService.LoadBookmarksAsync();
+        _profiles.Clear();
+        foreach (var profile in profiles)
+            _profiles.Add(new ProfileItemViewModel(profile, connections));
+    }
+
     public void EditProfile(ProfileItemViewModel d) => _requestEdit?.Invoke(d.Profile);
     /// <summary>
-    /// This invokes the run callback, not a delete handler.
+    /// Removes the profile from the store, then its row, then tells the host the list changed.
     /// </summary>
-    public void DeleteProfile(ProfileItemViewModel d) => _requestRun?.Invoke(d.Profile);
+    public void DeleteProfile(ProfileItemViewModel d) => _ = DeleteProfileAsync(d);
+
+    private async Task DeleteProfileAsync(ProfileItemViewModel d)
+    {
+        await _profilesService.RemoveBookmarkAsync(d.Profile.Id);
+        _profiles.Remove(d);
+        NotifyProfilesChanged();
+    }
     public void NotifyProfilesChanged() => _requestAdd?.Invoke();
 }

@@ -1,9 +1,0 @@
-using System.Windows;
-
-namespace S3Toolbox.Views;
-
-public partial class SyncProfilesWindow
-{
-    private void OnLoaded(object sender, RoutedEventArgs e) => throw new NotImplementedException("Sync: preview, run, progress, cancel, and saved sync profiles");
-    private void ProfileAction_Click(object sender, RoutedEventArgs e) => throw new NotImplementedException("Sync: preview, run, progress, cancel, and saved sync profiles");
-}
