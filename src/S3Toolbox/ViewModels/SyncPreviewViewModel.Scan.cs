@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using System.Windows.Input;
 using App.Core;
 using App.Transfers;
 using S3Toolbox.Models;
@@ -68,6 +69,8 @@ public partial class SyncPreviewViewModel
         finally
         {
             if (!token.IsCancellationRequested) IsScanning = false;
+            // Start depends on the scan's state, which WPF does not watch by itself.
+            CommandManager.InvalidateRequerySuggested();
         }
     }
 
