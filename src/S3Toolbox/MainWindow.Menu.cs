@@ -28,6 +28,8 @@ namespace S3Toolbox
         private async void Window_Loaded(object sender, RoutedEventArgs e)
         {
             Closing += Window_Closing;
+            AppSettings settings = await _profileStore.LoadProfileAsync();
+            await _themeService.SetThemeAsync(S3Toolbox.Services.ThemeService.Resolve(settings.Theme));
             await _viewModel.LoadAsync();
         }
 
