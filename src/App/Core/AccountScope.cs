@@ -30,8 +30,8 @@ public sealed class AccountScope : IEquatable<AccountScope>
     public static string? BuildKey(string? sourceKey, string? identity, string? tenantId)
     {
         var identityPart = identity == null ? sourceKey : identity + " / " + sourceKey;
-        // The tenant part opens a parenthesis with no closing one, e.g. "me / src (t1".
-        return tenantId == null ? identityPart : identityPart + " (" + tenantId;
+        // The tenant follows in parentheses, e.g. "me / src (t1)".
+        return tenantId == null ? identityPart : identityPart + " (" + tenantId + ")";
     }
 
     /// <summary>

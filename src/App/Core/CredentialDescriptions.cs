@@ -40,9 +40,9 @@ public static class AwsAuthMethodDescriptions
 {
     public static string GetDescription(AwsAuthMethod method) => method switch
     {
-        AwsAuthMethod.AccessKey => "Access key",
-        AwsAuthMethod.AwsProfile => "Named profile (AWS shared config)",
-        AwsAuthMethod.DefaultCredentials => "Default credentials (SSO, environment, instance role)",
+        AwsAuthMethod.AccessKey => "Uses a stored Access Key ID and Secret Access Key.",
+        AwsAuthMethod.AwsProfile => "Uses a named profile from your local AWS shared config. No stored secrets in this credential.",
+        AwsAuthMethod.DefaultCredentials => "Uses AWS IAM Identity Center / SSO. Access is granted through your SSO session, no long-lived keys needed.",
         _ => method.ToString(),
     };
 }
@@ -51,9 +51,9 @@ public static class AzureAuthMethodDescriptions
 {
     public static string GetDescription(AzureAuthMethod method) => method switch
     {
-        AzureAuthMethod.AccountKey => "Storage account key",
-        AzureAuthMethod.SasToken => "SAS token",
-        AzureAuthMethod.DefaultAzureCredential => "Azure identity",
+        AzureAuthMethod.AccountKey => "Uses account name and storage key. This method gives account-wide access and is the default.",
+        AzureAuthMethod.SasToken => "Uses the service URL and a blob/container SAS token. Sync scope is derived from the URL path.",
+        AzureAuthMethod.DefaultAzureCredential => "Uses the signed-in Azure identity from your current host. Access is still limited by Azure RBAC on the storage account or container.",
         _ => method.ToString(),
     };
 }
@@ -62,9 +62,9 @@ public static class GcsAuthMethodDescriptions
 {
     public static string GetDescription(GcsAuthMethod method) => method switch
     {
-        GcsAuthMethod.AccessToken => "OAuth access token",
-        GcsAuthMethod.ApplicationDefault => "Application default credentials (Google sign-in)",
-        GcsAuthMethod.ServiceAccountJsonKey => "Service account JSON key file",
+        GcsAuthMethod.AccessToken => "Uses an OAuth 2.0 access token (bearer). Select a project and optionally scope the sync to a specific bucket.",
+        GcsAuthMethod.ApplicationDefault => "Opens a browser for Google sign-in. You grant access to all GCS buckets and projects your account can read.",
+        GcsAuthMethod.ServiceAccountJsonKey => "Uses a service account JSON key file. The key's project_id is also used as the target project.",
         _ => method.ToString(),
     };
 }
