@@ -38,7 +38,7 @@ public partial class FolderNavigator
     /// <summary>
     /// Opens the clicked crumb's bucket and path in the panel.
     /// </summary>
-    private void A(PathEntry entry)
+    private void NavigateTo(PathEntry entry)
     {
         if (entry != null)
             _ = pathContext.NavigateAsync(entry.Bucket, entry.Path);

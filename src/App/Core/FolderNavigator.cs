@@ -24,5 +24,5 @@ public partial class FolderNavigator
     /// <summary>
     /// Raised with the PathEntry bound as the command parameter.
     /// </summary>
-    private void OnNavigate(PathEntry entry) => A(entry);
+    private void OnNavigate(PathEntry entry) => NavigateTo(entry);
 }

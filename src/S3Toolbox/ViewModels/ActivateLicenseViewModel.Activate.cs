@@ -23,7 +23,7 @@ public partial class ActivateLicenseViewModel
     /// Activates the typed key. The command stays disabled while the request runs; a failure
     /// shows the service's message and leaves the dialog open.
     /// </summary>
-    private async void D()
+    private async void Activate()
     {
         IsBusy = true;
         ErrorMessage = string.Empty;

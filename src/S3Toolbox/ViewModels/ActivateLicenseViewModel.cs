@@ -25,6 +25,6 @@ public partial class ActivateLicenseViewModel : ObservableObject
     /// Activation is refused while a request is in flight or the key is blank or whitespace.
     /// </summary>
     private bool CanActivate() => !IsBusy && !string.IsNullOrWhiteSpace(LicenseKey);
-    private void ExecuteActivate(object parameter) => D();
+    private void ExecuteActivate(object parameter) => Activate();
     private bool CanExecuteActivate(object parameter) => CanActivate();
 }

@@ -38,7 +38,7 @@ public partial class CredentialsViewModel
     /// <summary>
     /// Asks before removing the selected connection from the catalog, then reloads the list.
     /// </summary>
-    private async void E()
+    private async void DeleteSelectedCredential()
     {
         var profile = SelectedCredential;
         if (profile == null)
@@ -49,14 +49,14 @@ public partial class CredentialsViewModel
             return;
 
         await connectionCatalog.RemoveConnectionAsync(profile.Name);
-        await c();
+        await LoadCredentialsAsync();
     }
 
     /// <summary>
     /// Reloads the list from the catalog and keeps the selection on the same connection (by Id)
     /// when it is still there.
     /// </summary>
-    private async Task c()
+    private async Task LoadCredentialsAsync()
     {
         IsLoading = true;
         try

@@ -53,10 +53,10 @@ public partial class CredentialsViewModel : ObservableObject
     private void ExecuteAdd(object parameter) => RaiseAddRequested();
     private void ExecuteEdit(object parameter) => RaiseEditRequested();
     private bool CanEdit(object parameter) => SelectedCredential != null;
-    private void ExecuteDelete(object parameter) => E();
+    private void ExecuteDelete(object parameter) => DeleteSelectedCredential();
     private bool CanDelete(object parameter) => SelectedCredential != null;
     /// <summary>
     /// The task is not awaited, so an exception from it is not observed here.
     /// </summary>
-    private void ExecuteRefresh(object parameter) => c().ConfigureAwait(false);
+    private void ExecuteRefresh(object parameter) => LoadCredentialsAsync().ConfigureAwait(false);
 }
