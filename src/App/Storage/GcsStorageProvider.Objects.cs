@@ -1,67 +1,166 @@
 using App.Core;
 using App.Transfers;
+using Google.Cloud.Storage.V1;
+using Object = Google.Apis.Storage.v1.Data.Object;
 
 namespace App.Storage;
 
 public partial class GcsStorageProvider
 {
-    private static FileEntry ToFileEntry(Google.Apis.Storage.v1.Data.Object o)
+    private static FileEntry ToFileEntry(Object o)
     {
-        throw new NotImplementedException("Cloud providers: Amazon/custom S3, Azure Blob, Google Cloud Storage, with signed links, bucket size and bucket properties");
+        return new FileEntry
+        {
+            Name = GetName(o.Name),
+            Path = o.Name,
+            IsDirectory = o.Name.EndsWith('/'),
+            Size = (long)(o.Size ?? 0UL),
+            LastModified = o.UpdatedDateTimeOffset?.LocalDateTime ?? DateTime.MinValue
+        };
     }
 
-    public Task<IEnumerable<BucketInfo>> ListBucketsAsync(ConnectionProfile profile)
+    /// <summary>
+    /// The buckets of the project in AccessKey. A connection scoped to one bucket shows only that
+    /// bucket.
+    /// </summary>
+    public async Task<IEnumerable<BucketInfo>> ListBucketsAsync(ConnectionProfile profile)
     {
-        throw new NotImplementedException("Cloud providers: Amazon/custom S3, Azure Blob, Google Cloud Storage, with signed links, bucket size and bucket properties");
+        if (!string.IsNullOrWhiteSpace(profile.BucketName))
+        {
+            return new[] { new BucketInfo { Name = profile.BucketName } };
+        }
+        List<BucketInfo> buckets = new List<BucketInfo>();
+        await foreach (var bucket in CreateClient(profile).ListBucketsAsync(profile.AccessKey))
+        {
+            buckets.Add(new BucketInfo
+            {
+                Name = bucket.Name,
+                Region = bucket.Location ?? string.Empty,
+                CreationDate = bucket.TimeCreatedDateTimeOffset?.LocalDateTime ?? DateTime.MinValue
+            });
+        }
+        return buckets;
     }
 
-    public Task<IEnumerable<FileEntry>> ListObjectsAsync(ConnectionProfile profile, string bucket, string? prefix = null)
+    public async Task<IEnumerable<FileEntry>> ListObjectsAsync(ConnectionProfile profile, string bucket, string? prefix = null)
     {
-        throw new NotImplementedException("Cloud providers: Amazon/custom S3, Azure Blob, Google Cloud Storage, with signed links, bucket size and bucket properties");
+        List<FileEntry> entries = new List<FileEntry>();
+        string? token = null;
+        do
+        {
+            var (page, next) = await ListObjectsPageAsync(profile, bucket, prefix, 1000, token);
+            entries.AddRange(page);
+            token = next;
+        }
+        while (!string.IsNullOrEmpty(token));
+        return entries;
     }
 
-    public Task<(IEnumerable<FileEntry>, string)> ListObjectsPageAsync(ConnectionProfile profile, string bucket, string prefix, int pageSize, string continuationToken)
+    /// <summary>
+    /// One folder level: the '/' delimiter turns sub-folders into prefixes. The token is null on
+    /// the last page.
+    /// </summary>
+    public async Task<(IEnumerable<FileEntry>, string)> ListObjectsPageAsync(ConnectionProfile profile, string bucket, string prefix, int pageSize, string continuationToken)
     {
-        throw new NotImplementedException("Cloud providers: Amazon/custom S3, Azure Blob, Google Cloud Storage, with signed links, bucket size and bucket properties");
+        string folder = string.IsNullOrEmpty(prefix) ? null : EnsureTrailingSlash(prefix);
+        ListObjectsOptions options = new ListObjectsOptions
+        {
+            Delimiter = "/",
+            PageSize = pageSize,
+            PageToken = string.IsNullOrEmpty(continuationToken) ? null : continuationToken
+        };
+        List<FileEntry> entries = new List<FileEntry>();
+        await using var pages = CreateClient(profile).ListObjectsAsync(bucket, folder, options).AsRawResponses().GetAsyncEnumerator();
+        if (!await pages.MoveNextAsync())
+        {
+            return (entries, null);
+        }
+        AppendEntries(entries, pages.Current, folder);
+        return (entries, pages.Current.NextPageToken);
     }
 
-    public Task<FileEntry> GetObjectInfoAsync(ConnectionProfile profile, string bucket, string key)
+    public async Task<FileEntry> GetObjectInfoAsync(ConnectionProfile profile, string bucket, string key)
     {
-        throw new NotImplementedException("Cloud providers: Amazon/custom S3, Azure Blob, Google Cloud Storage, with signed links, bucket size and bucket properties");
+        return ToFileEntry(await CreateClient(profile).GetObjectAsync(bucket, key));
     }
 
-    public Task<string> UploadAsync(ConnectionProfile profile, string bucket, string key, Stream content, long length, CancellationToken cancellationToken = default)
+    /// <summary>
+    /// A resumable upload in chunks of TransferChunkSize. Returns the stored object's ETag.
+    /// </summary>
+    public async Task<string> UploadAsync(ConnectionProfile profile, string bucket, string key, Stream content, long length, CancellationToken cancellationToken = default)
     {
-        throw new NotImplementedException("Cloud providers: Amazon/custom S3, Azure Blob, Google Cloud Storage, with signed links, bucket size and bucket properties");
+        UploadObjectOptions options = new UploadObjectOptions { ChunkSize = TransferChunkSize };
+        Object stored = await CreateClient(profile).UploadObjectAsync(bucket, key, null, content, options, cancellationToken);
+        return stored.ETag;
     }
 
-    public Task DeleteObjectAsync(ConnectionProfile profile, string bucket, string key)
+    /// <summary>
+    /// A key ending in '/' is a folder: every object under it goes, its marker included.
+    /// </summary>
+    public async Task DeleteObjectAsync(ConnectionProfile profile, string bucket, string key)
     {
-        throw new NotImplementedException("Cloud providers: Amazon/custom S3, Azure Blob, Google Cloud Storage, with signed links, bucket size and bucket properties");
+        StorageClient client = CreateClient(profile);
+        if (!key.EndsWith('/'))
+        {
+            await client.DeleteObjectAsync(bucket, key);
+            return;
+        }
+        await foreach (var item in EnumerateObjects(client, bucket, key))
+        {
+            await client.DeleteObjectAsync(bucket, item.Name);
+        }
     }
 
-    public Task CreateFolderAsync(ConnectionProfile profile, string bucket, string path)
+    public async Task CreateFolderAsync(ConnectionProfile profile, string bucket, string path)
     {
-        throw new NotImplementedException("Cloud providers: Amazon/custom S3, Azure Blob, Google Cloud Storage, with signed links, bucket size and bucket properties");
+        await CreateClient(profile).UploadObjectAsync(bucket, EnsureTrailingSlash(path), null, new MemoryStream());
     }
 
-    public Task CopyObjectAsync(ConnectionProfile profile, string bucket, string sourceKey, string destinationKey)
+    /// <summary>
+    /// A key ending in '/' copies the whole folder to the same relative names under the
+    /// destination.
+    /// </summary>
+    public async Task CopyObjectAsync(ConnectionProfile profile, string bucket, string sourceKey, string destinationKey)
     {
-        throw new NotImplementedException("Cloud providers: Amazon/custom S3, Azure Blob, Google Cloud Storage, with signed links, bucket size and bucket properties");
+        StorageClient client = CreateClient(profile);
+        if (!sourceKey.EndsWith('/'))
+        {
+            await client.CopyObjectAsync(bucket, sourceKey, bucket, destinationKey);
+            return;
+        }
+        await foreach (var item in EnumerateObjects(client, bucket, sourceKey))
+        {
+            await client.CopyObjectAsync(bucket, item.Name, bucket, CloudKeys.Retarget(item.Name, sourceKey, destinationKey));
+        }
     }
 
-    public Task MoveObjectAsync(ConnectionProfile profile, string bucket, string sourceKey, string destinationKey)
+    public async Task MoveObjectAsync(ConnectionProfile profile, string bucket, string sourceKey, string destinationKey)
     {
-        throw new NotImplementedException("Cloud providers: Amazon/custom S3, Azure Blob, Google Cloud Storage, with signed links, bucket size and bucket properties");
+        await CopyObjectAsync(profile, bucket, sourceKey, destinationKey);
+        await DeleteObjectAsync(profile, bucket, sourceKey);
     }
 
     public Task RenameObjectAsync(ConnectionProfile profile, string bucket, string path, string oldName, string newName)
     {
-        throw new NotImplementedException("Cloud providers: Amazon/custom S3, Azure Blob, Google Cloud Storage, with signed links, bucket size and bucket properties");
+        var (source, target) = CloudKeys.Renamed(path, oldName, newName);
+        return MoveObjectAsync(profile, bucket, source, target);
     }
 
-    public Task<(IEnumerable<FileEntry>, string)> ListObjectsPageAsync(ConnectionProfile profile, string bucket, int pageSize, string continuationToken, CancellationToken cancellationToken = default)
+    /// <summary>
+    /// Every object of the bucket, from its root and through every folder, a page at a time.
+    /// </summary>
+    public async Task<(IEnumerable<FileEntry>, string)> ListObjectsPageAsync(ConnectionProfile profile, string bucket, int pageSize, string continuationToken, CancellationToken cancellationToken = default)
     {
-        throw new NotImplementedException("Cloud providers: Amazon/custom S3, Azure Blob, Google Cloud Storage, with signed links, bucket size and bucket properties");
+        ListObjectsOptions options = new ListObjectsOptions
+        {
+            PageSize = pageSize,
+            PageToken = string.IsNullOrEmpty(continuationToken) ? null : continuationToken
+        };
+        await using var pages = CreateClient(profile).ListObjectsAsync(bucket, null, options).AsRawResponses().GetAsyncEnumerator(cancellationToken);
+        if (!await pages.MoveNextAsync())
+        {
+            return (new List<FileEntry>(), null);
+        }
+        return ((pages.Current.Items ?? new List<Object>()).Select(ToFileEntry).ToList(), pages.Current.NextPageToken);
     }
 }

@@ -65,9 +65,29 @@ public partial class GcsStorageProvider : IStorageOperations
         return Task.FromResult<Stream>(pipe.Reader.AsStream());
     }
 
-    public Task<string> CreateSignedUrlAsync(ConnectionProfile profile, string bucket, string objectName, TimeSpan expiry, string customDomain)
+    /// <summary>
+    /// A V4 signed GET link, signed by the connection's own credential: a service-account key
+    /// signs it, application default credentials sign when they are a service account or an
+    /// impersonation, and a bare access token cannot sign (the signer says so). A custom domain
+    /// replaces the link's host and port.
+    /// </summary>
+    public async Task<string> CreateSignedUrlAsync(ConnectionProfile profile, string bucket, string objectName, TimeSpan expiry, string customDomain)
     {
-        return Task.FromResult<string>(null);
+        GoogleCredential credential;
+        if (profile.GcsAuthMethod == GcsAuthMethod.AccessToken && !string.IsNullOrWhiteSpace(profile.SecretKey))
+        {
+            credential = GoogleCredential.FromAccessToken(profile.SecretKey);
+        }
+        else if (profile.GcsAuthMethod == GcsAuthMethod.ServiceAccountJsonKey && !string.IsNullOrWhiteSpace(profile.GcsServiceAccountKeyPath))
+        {
+            credential = CredentialFactory.FromFile<ServiceAccountCredential>(profile.GcsServiceAccountKeyPath).ToGoogleCredential();
+        }
+        else
+        {
+            credential = await GoogleCredential.GetApplicationDefaultAsync();
+        }
+        string url = await UrlSigner.FromCredential(credential).SignAsync(bucket, objectName, expiry, HttpMethod.Get);
+        return string.IsNullOrWhiteSpace(customDomain) ? url : UriHelper.WithHostAndPort(url, customDomain);
     }
 
     private static StorageClient CreateClient(ConnectionProfile profile)

@@ -29,10 +29,10 @@ namespace App.Storage {
         /// <summary>
         /// One instance of each backend is created per router and shared by every call and profile
         /// that the router handles. Any per-account state therefore has to live inside the
-        /// providers, not in the router.
+        /// providers, not in the router. The settings give the S3 provider its upload part size.
         /// </summary>
-        public StorageRouter() {
-            s3Provider = new S3StorageProvider();
+        public StorageRouter(IProfileStore settings = null) {
+            s3Provider = new S3StorageProvider(settings);
             fileSystemProvider = new FileSystemProvider();
             ftpProvider = new S3ObjectStorage();
             sftpProvider = new SftpStorageProvider();
