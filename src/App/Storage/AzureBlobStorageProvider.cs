@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using Azure;
 using Azure.Identity;
 using Azure.Storage;
@@ -63,10 +64,19 @@ public class AzureBlobStorageProvider : IStorageOperations
     }
 
     /// <summary>
+    /// One credential per identity and tenant, so its tokens are reused from call to call instead
+    /// of being asked for again (from the Azure CLI, say) by every request.
+    /// </summary>
+    private static readonly ConcurrentDictionary<string, DefaultAzureCredential> Identities = new();
+
+    /// <summary>
     /// The identity picked in the connection dialog (a CredentialProviders key) is the only one
     /// tried, in the chosen tenant; with none picked the whole default chain runs.
     /// </summary>
-    private static DefaultAzureCredential CreateIdentity(ConnectionProfile profile)
+    private static DefaultAzureCredential CreateIdentity(ConnectionProfile profile) =>
+        Identities.GetOrAdd(profile.AzureCredentialSource + "|" + profile.AzureTenantId, _ => NewIdentity(profile));
+
+    private static DefaultAzureCredential NewIdentity(ConnectionProfile profile)
     {
         var options = new DefaultAzureCredentialOptions();
         if (!string.IsNullOrWhiteSpace(profile.AzureTenantId))
