@@ -38,7 +38,7 @@ public partial class BucketPropertiesViewModel
             CustomDomain = stored?.CustomDomain;
     }
 
-    private async void D()
+    private async void Save()
     {
         await metadataStore.SetMetadataAsync(connectionName, metadataKey, new CustomDomainSettings { CustomDomain = CustomDomain });
         saved?.Invoke(this, EventArgs.Empty);

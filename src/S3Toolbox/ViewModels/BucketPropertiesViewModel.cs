@@ -31,5 +31,5 @@ public partial class BucketPropertiesViewModel : ObservableObject
 
     public ICommand SaveCommand => saveCommand;
 
-    private void ExecuteSave(object parameter) => D();
+    private void ExecuteSave(object parameter) => Save();
 }
