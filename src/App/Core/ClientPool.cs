@@ -9,7 +9,11 @@ namespace App.Core {
     /// pool is capped by a semaphore sized from the profile's MaxConnections.
     /// </summary>
     internal sealed class ClientPool<TClient> where TClient : class, IDisposable {
-        private static readonly TimeSpan MaxIdle;
+        /// <summary>
+        /// A pooled client idle longer than this is dropped instead of reused, since servers close
+        /// idle sessions.
+        /// </summary>
+        private static readonly TimeSpan MaxIdle = TimeSpan.FromMinutes(5);
 
         private readonly ConcurrentDictionary<string, SessionPool> pools = new ConcurrentDictionary<string, SessionPool>();
 

@@ -481,9 +481,13 @@ public partial class SshFileStorage : IStorageOperations
 		return PathTransformation.Transform(path);
 	}
 
-	public async Task<string> UploadAsync(ConnectionProfile account, string fileName, string remoteFolder, Stream content, long size, CancellationToken cancellationToken = default(CancellationToken))
+	public async Task<string> UploadAsync(ConnectionProfile account, string bucket, string key, Stream content, long size, CancellationToken cancellationToken = default(CancellationToken))
 	{
+		// The router hands over (profile, bucket, key): the key names both the folder and the file.
+		string remoteFolder = UriHelper.GetParentPath(key);
+		string fileName = key.Substring(remoteFolder.Length);
 		SshClient client = await B(account);
+		using IDisposable sshLease = ReturnOnDispose(client);
 		await Task.Run(delegate
 		{
 			client.RunCommand(StringTable.hU() + QuotePath(ResolveRemotePath(remoteFolder)));
@@ -514,6 +518,7 @@ public partial class SshFileStorage : IStorageOperations
 				await content.CopyToAsync(fileStream, 81920, cancellationToken);
 			}
 			ScpClient scpClient = await b(account);
+			using IDisposable scpLease = ReturnOnDispose(scpClient);
 			await Task.Run(delegate
 			{
 				scpClient.Upload(new FileInfo(tempFile), remotePath);
@@ -542,9 +547,13 @@ public partial class SshFileStorage : IStorageOperations
 		}
 	}
 
-	public Task MoveObjectAsync(ConnectionProfile account, string bucket, string sourceKey, string destinationKey)
+	/// <summary>
+	/// Deletes the source only after its copy succeeded, so a move leaves no source behind.
+	/// </summary>
+	public async Task MoveObjectAsync(ConnectionProfile account, string bucket, string sourceKey, string destinationKey)
 	{
-		return CopyObjectAsync(account, bucket, sourceKey, destinationKey);
+		await CopyObjectAsync(account, bucket, sourceKey, destinationKey);
+		await DeleteObjectAsync(account, bucket, sourceKey);
 	}
 
 	public Task RenameObjectAsync(ConnectionProfile account, string bucket, string prefix, string oldName, string newName)
