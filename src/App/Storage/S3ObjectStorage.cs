@@ -13,9 +13,17 @@ namespace App.Storage;
 /// </summary>
 public partial class S3ObjectStorage : IStorageOperations
 {
-    public Task MoveObjectAsync(ConnectionProfile profile, string sourcePath, string objectKey, string mimeType)
+    /// <summary>
+    /// A rename on the server, for files and folders, replacing what is at the destination.
+    /// </summary>
+    public Task MoveObjectAsync(ConnectionProfile profile, string bucket, string sourceKey, string destinationKey)
     {
-        return this.CopyObjectAsync(profile, sourcePath, objectKey, mimeType);
+        string source = ToRemotePath(sourceKey), destination = ToRemotePath(destinationKey);
+        return RunAsync(profile, async client =>
+            (await client.DirectoryExists(source)
+                ? await client.MoveDirectory(source, destination, FtpRemoteExists.Overwrite)
+                : await client.MoveFile(source, destination, FtpRemoteExists.Overwrite))
+            ? true : throw new FileNotFoundException(null, source));
     }
 
     public Task RenameObjectAsync(ConnectionProfile profile, string sourcePath, string objectKey, string newName, string mimeType)

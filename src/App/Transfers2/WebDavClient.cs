@@ -31,7 +31,7 @@ public partial class WebDavClient : IStorageOperations
     ) => Task.FromResult<string>(null!);
 
     public Task CreateFolderAsync(ConnectionProfile payload, string bucket, string folderKey) =>
-        this.DeleteObjectAsync(payload, bucket, EnsureTrailingSlash(folderKey));
+        MakeCollectionsAsync(payload, EnsureTrailingSlash(folderKey));
 
     public Task<(IEnumerable<FileEntry>, string)> ListObjectsPageAsync(
         ConnectionProfile payload, string bucket, int maxKeys, string? continuationToken,
@@ -39,8 +39,11 @@ public partial class WebDavClient : IStorageOperations
     ) => Task.FromResult<(IEnumerable<FileEntry> Objects, string ContinuationToken)>(
         (Array.Empty<FileEntry>(), null!));
 
+    /// <summary>
+    /// A MOVE on the server, so no source is left; files and collections alike.
+    /// </summary>
     public Task MoveObjectAsync(ConnectionProfile payload, string bucket, string sourceKey, string destinationKey) =>
-        this.CopyObjectAsync(payload, bucket, EnsureTrailingSlash(sourceKey), EnsureTrailingSlash(destinationKey));
+        SendAsync(payload, MoveMethod, sourceKey, destinationKey);
 
     private static HttpClient CreateClient(ConnectionProfile payload)
     {
