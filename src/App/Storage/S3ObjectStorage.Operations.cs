@@ -21,12 +21,11 @@ public partial class S3ObjectStorage
     }
 
     /// <summary>
-    /// Lists one folder, folders first; the root listing shows the profile's starting folder when
-    /// it has one.
+    /// Lists one folder, folders first.
     /// </summary>
     public Task<IEnumerable<FileEntry>> ListObjectsAsync(ConnectionProfile profile, string bucket, string? prefix = null)
     {
-        string folder = ToRemotePath(string.IsNullOrEmpty(prefix) ? profile.FtpStartingFolder ?? string.Empty : prefix);
+        string folder = ToRemotePath(prefix ?? string.Empty);
         return RunAsync<IEnumerable<FileEntry>>(profile, async client =>
             (await client.GetListing(folder)).Select(ToFileEntry).OrderByDescending(e => e.IsDirectory).ThenBy(e => e.Name, StringComparer.Ordinal).ToList());
     }

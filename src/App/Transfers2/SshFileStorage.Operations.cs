@@ -109,12 +109,9 @@ public partial class SshFileStorage
         }
     }
 
-    /// <summary>
-    /// Lists one folder; the root listing shows the profile's starting folder when it has one.
-    /// </summary>
     public async Task<IEnumerable<FileEntry>> ListObjectsAsync(ConnectionProfile profile, string bucket, string? prefix = null)
     {
-        ListingContext context = new ListingContext { Account = profile, Listing = this, Prefix = string.IsNullOrEmpty(prefix) ? profile.FtpStartingFolder : prefix };
+        ListingContext context = new ListingContext { Account = profile, Listing = this, Prefix = prefix };
         SshClient client = await context.ConnectAsync();
         using (ReturnOnDispose(client))
         {
