@@ -9,7 +9,7 @@ namespace App.Transfers2;
 public partial class SshFileStorage
 {
     /// <summary>
-    /// How each client that B or b handed out goes back to its pool; ReturnOnDispose runs it.
+    /// How each client that ConnectSshAsync or ConnectScpAsync handed out goes back to its pool; ReturnOnDispose runs it.
     /// </summary>
     private static readonly ConcurrentDictionary<object, Action> Releases = new ConcurrentDictionary<object, Action>();
 
@@ -17,7 +17,7 @@ public partial class SshFileStorage
     /// Leases a connected SSH client from the owner's pool, or connects a new one. The client is
     /// the caller's alone until ReturnOnDispose gives it back.
     /// </summary>
-    internal static async Task<SshClient> B(ConnectionProfile account)
+    internal static async Task<SshClient> ConnectSshAsync(ConnectionProfile account)
     {
         ClientPool<SshClient>.ClientLease lease = await SshClientPool.Acquire(account, async delegate
         {
@@ -39,9 +39,9 @@ public partial class SshFileStorage
     }
 
     /// <summary>
-    /// The same as B for the SCP client, from its own pool.
+    /// The same as ConnectSshAsync for the SCP client, from its own pool.
     /// </summary>
-    internal static async Task<ScpClient> b(ConnectionProfile account)
+    internal static async Task<ScpClient> ConnectScpAsync(ConnectionProfile account)
     {
         ClientPool<ScpClient>.ClientLease lease = await ScpClientPool.Acquire(account, async delegate
         {
@@ -63,7 +63,7 @@ public partial class SshFileStorage
     }
 
     /// <summary>
-    /// Gives a client from B or b back to its pool when the returned object is disposed.
+    /// Gives a client from ConnectSshAsync or ConnectScpAsync back to its pool when the returned object is disposed.
     /// </summary>
     internal static IDisposable ReturnOnDispose(object client)
     {

@@ -125,7 +125,7 @@ public partial class SshFileStorage : IStorageOperations
 
 		internal Task<SshClient> ConnectAsync()
 		{
-			return SshFileStorage.B(Account);
+			return SshFileStorage.ConnectSshAsync(Account);
 		}
 
 		internal Task<FileEntry> FindFileAsync(SshClient client)
@@ -176,7 +176,7 @@ public partial class SshFileStorage : IStorageOperations
 
 		internal Task<ScpClient> ConnectScpAsync()
 		{
-			return SshFileStorage.b(Account);
+			return SshFileStorage.ConnectScpAsync(Account);
 		}
 	}
 
@@ -208,7 +208,7 @@ public partial class SshFileStorage : IStorageOperations
 
 		internal Task<SshClient> ConnectAsync()
 		{
-			return SshFileStorage.B(Account);
+			return SshFileStorage.ConnectSshAsync(Account);
 		}
 
 		internal Task<SshCommand> RunContentCommandAsync(SshClient client)
@@ -222,7 +222,7 @@ public partial class SshFileStorage : IStorageOperations
 
 		internal Task<SshClient> ConnectTargetAsync()
 		{
-			return SshFileStorage.B(Account);
+			return SshFileStorage.ConnectSshAsync(Account);
 		}
 
 		internal Task<SshCommand> RunTargetCommandAsync(SshClient client)
@@ -236,7 +236,7 @@ public partial class SshFileStorage : IStorageOperations
 
 		internal Task<ScpClient> ConnectScpAsync()
 		{
-			return SshFileStorage.b(Account);
+			return SshFileStorage.ConnectScpAsync(Account);
 		}
 
 		internal Task UploadAsync(ScpClient client)
@@ -293,7 +293,7 @@ public partial class SshFileStorage : IStorageOperations
 
 		internal Task<SshClient> ConnectAsync()
 		{
-			return SshFileStorage.B(Account);
+			return SshFileStorage.ConnectSshAsync(Account);
 		}
 
 		internal Task<SshCommand> RunStatAsync(SshClient client)
@@ -326,7 +326,7 @@ public partial class SshFileStorage : IStorageOperations
 
 		internal Task<SshClient> ConnectAsync()
 		{
-			return SshFileStorage.B(Account);
+			return SshFileStorage.ConnectSshAsync(Account);
 		}
 
 		internal Task<SshCommand> RunCheckAsync(SshClient client)
@@ -361,7 +361,7 @@ public partial class SshFileStorage : IStorageOperations
 
 		internal Task<SshClient> ConnectAsync()
 		{
-			return SshFileStorage.B(Account);
+			return SshFileStorage.ConnectSshAsync(Account);
 		}
 
 		internal Task<SshCommand> RunCopyAsync(SshClient client)
@@ -426,7 +426,7 @@ public partial class SshFileStorage : IStorageOperations
 
 		internal Task<SshClient> ConnectAsync()
 		{
-			return SshFileStorage.B(Account);
+			return SshFileStorage.ConnectSshAsync(Account);
 		}
 	}
 
@@ -440,7 +440,7 @@ public partial class SshFileStorage : IStorageOperations
 
 		internal Task<SshClient> ConnectAsync()
 		{
-			return SshFileStorage.B(Account);
+			return SshFileStorage.ConnectSshAsync(Account);
 		}
 
 		internal Task<IEnumerable<FileEntry>> ListEntriesAsync(SshClient client)
@@ -486,7 +486,7 @@ public partial class SshFileStorage : IStorageOperations
 		// The router hands over (profile, bucket, key): the key names both the folder and the file.
 		string remoteFolder = UriHelper.GetParentPath(key);
 		string fileName = key.Substring(remoteFolder.Length);
-		SshClient client = await B(account);
+		SshClient client = await ConnectSshAsync(account);
 		using IDisposable sshLease = ReturnOnDispose(client);
 		await Task.Run(delegate
 		{
@@ -517,7 +517,7 @@ public partial class SshFileStorage : IStorageOperations
 			{
 				await content.CopyToAsync(fileStream, 81920, cancellationToken);
 			}
-			ScpClient scpClient = await b(account);
+			ScpClient scpClient = await ConnectScpAsync(account);
 			using IDisposable scpLease = ReturnOnDispose(scpClient);
 			await Task.Run(delegate
 			{
