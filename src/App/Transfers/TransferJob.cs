@@ -32,7 +32,7 @@ public class TransferJob : INotifyPropertyChanged
     /// <summary>
     /// Gate the transfer waits on while paused; it is never reassigned after construction.
     /// </summary>
-    internal SemaphoreSlim PauseGate { get; }
+    internal SemaphoreSlim PauseGate { get; } = new(1, 1);
 
     /// <summary>
     /// Settable so a fresh token source can replace a cancelled one when the job is retried.

@@ -79,7 +79,7 @@ public partial class StoragePanelViewModel : ObservableObject, IExplorerView, IP
     /// A multi-selection takes precedence over the single SelectedFile. With neither, the result is
     /// an empty array, never null.
     /// </summary>
-    private IReadOnlyList<FileEntry> GetSelectedFilesIfAny()
+    internal IReadOnlyList<FileEntry> GetSelectedFilesIfAny()
     {
         if (SelectedFiles.Any() == false)
         {

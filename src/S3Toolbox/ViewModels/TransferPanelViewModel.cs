@@ -89,16 +89,16 @@ public partial class TransferPanelViewModel : ObservableObject
 
     private void OnTogglePauseAll(object? _)
     {
-        // The queue call and the new flag value are set as a pair here; the label follows the
-        // flag.
+        // The queue call and the new flag value are set as a pair here: a paused queue resumes, a
+        // running one pauses, and the label follows the flag.
         if (_isGloballyPaused)
         {
-            _transferQueue.PauseAll();
+            _transferQueue.StartAll();
             IsGloballyPaused = false;
         }
         else
         {
-            _transferQueue.StartAll();
+            _transferQueue.PauseAll();
             IsGloballyPaused = true;
         }
     }
