@@ -202,6 +202,7 @@ public class TransferQueueTests : IDisposable
         public Task RefreshAsync() => Task.CompletedTask;
         public Task<ActivationResult> ValidateAsync(string licenseKey) => throw new NotSupportedException();
         public Task<ActivationResult> ActivateAsync(string licenseKey, string email) => throw new NotSupportedException();
+        public Task<ActivationResult> StartTrialAsync(string customerName, string customerEmail) => throw new NotSupportedException();
         public Task DeactivateAsync() => Task.CompletedTask;
         public Task ReloadCachedAsync() => Task.CompletedTask;
     }

@@ -83,7 +83,7 @@ public class ConnectionProfile
         do
         {
             cancellationToken.ThrowIfCancellationRequested();
-            var (page, next) = await storage.ListObjectsPageAsync(this, bucket ?? string.Empty, prefix, 1000, token).ConfigureAwait(false);
+            var (page, next) = await storage.ListObjectsPageAsync(this, bucket ?? BucketName ?? string.Empty, prefix, 1000, token).ConfigureAwait(false);
             entries.AddRange(page);
             token = next;
         }
