@@ -9,16 +9,7 @@ namespace S3Toolbox
 {
     public partial class MainWindow
     {
-        private static T FindAncestor<T>(DependencyObject d) where T : DependencyObject
-        {
-            while (d != null)
-            {
-                if (d is T match)
-                    return match;
-                d = d is Visual or System.Windows.Media.Media3D.Visual3D ? VisualTreeHelper.GetParent(d) : LogicalTreeHelper.GetParent(d);
-            }
-            return null;
-        }
+        private static T FindAncestor<T>(DependencyObject d) where T : DependencyObject => Helpers.DragDropHandler.FindAncestor<T>(d);
 
         private bool _locationsSaved;
 

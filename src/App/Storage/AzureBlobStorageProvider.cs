@@ -118,19 +118,8 @@ public class AzureBlobStorageProvider : IStorageOperations
         return buckets;
     }
 
-    public async Task<IEnumerable<FileEntry>> ListObjectsAsync(ConnectionProfile profile, string bucket, string? prefix = null)
-    {
-        var entries = new List<FileEntry>();
-        string? token = null;
-        do
-        {
-            var (page, next) = await ListObjectsPageAsync(profile, bucket, prefix, 1000, token);
-            entries.AddRange(page);
-            token = next;
-        }
-        while (!string.IsNullOrEmpty(token));
-        return entries;
-    }
+    public Task<IEnumerable<FileEntry>> ListObjectsAsync(ConnectionProfile profile, string bucket, string? prefix = null) =>
+        profile.ListAllKeysAsync(this, prefix, bucket, null, false, CancellationToken.None);
 
     /// <summary>
     /// One folder level through the '/' hierarchy; the folder's own "name/" marker is not listed

@@ -42,19 +42,8 @@ public partial class GcsStorageProvider
         return buckets;
     }
 
-    public async Task<IEnumerable<FileEntry>> ListObjectsAsync(ConnectionProfile profile, string bucket, string? prefix = null)
-    {
-        List<FileEntry> entries = new List<FileEntry>();
-        string? token = null;
-        do
-        {
-            var (page, next) = await ListObjectsPageAsync(profile, bucket, prefix, 1000, token);
-            entries.AddRange(page);
-            token = next;
-        }
-        while (!string.IsNullOrEmpty(token));
-        return entries;
-    }
+    public Task<IEnumerable<FileEntry>> ListObjectsAsync(ConnectionProfile profile, string bucket, string? prefix = null) =>
+        profile.ListAllKeysAsync(this, prefix, bucket, null, false, CancellationToken.None);
 
     /// <summary>
     /// One folder level: the '/' delimiter turns sub-folders into prefixes. The token is null on

@@ -93,19 +93,8 @@ public class S3StorageProvider : IStorageOperations
         }).ToList();
     }
 
-    public async Task<IEnumerable<FileEntry>> ListObjectsAsync(ConnectionProfile profile, string bucket, string? prefix = null)
-    {
-        var entries = new List<FileEntry>();
-        string? token = null;
-        do
-        {
-            var (page, next) = await ListObjectsPageAsync(profile, bucket, prefix, 1000, token);
-            entries.AddRange(page);
-            token = next;
-        }
-        while (!string.IsNullOrEmpty(token));
-        return entries;
-    }
+    public Task<IEnumerable<FileEntry>> ListObjectsAsync(ConnectionProfile profile, string bucket, string? prefix = null) =>
+        profile.ListAllKeysAsync(this, prefix, bucket, null, false, CancellationToken.None);
 
     /// <summary>
     /// One folder level: sub-folders come from the '/' delimiter's common prefixes, and the
