@@ -177,7 +177,11 @@ public partial class StoragePanelViewModel
         var siblings = Files.Where(f => f != item).Select(f => f.Name).ToList();
         var dialog = new RenameWindow(item.Name, siblings) { Owner = Application.Current.MainWindow };
         if (dialog.ShowDialog() != true) return;
-        _ = RenameAsync(item.Name, dialog.NewName);
+        // A folder is named in the store's folder form (a trailing '/' for object keys), so its
+        // whole content is renamed with it.
+        _ = item.IsDirectory
+            ? RenameAsync(Behavior.EscapeName(item.Name), Behavior.EscapeName(dialog.NewName))
+            : RenameAsync(item.Name, dialog.NewName);
     }
 
     private async Task RenameAsync(string oldName, string newName)
