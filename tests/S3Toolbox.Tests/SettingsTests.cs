@@ -42,7 +42,7 @@ public class SettingsTests : IDisposable
     }
 
     [Fact]
-    public void LockedLicenceShowsAndAppliesTheFixedLimits()
+    public void LockedLicenceShowsTheFixedLimitsAndHandsTheSavedOnesToTheQueue()
     {
         var (vm, store, queue, theme) = CreateViewModel(SlotKind.Primary);
         vm.MaxConcurrentTransfersDisplay = 5;
@@ -53,8 +53,10 @@ public class SettingsTests : IDisposable
         vm.SaveCommand.Execute(null);
 
         Assert.Equal(5, ((AppSettings)store.Args("SaveProfileAsync")[0]!).MaxConcurrentTransfers);
-        Assert.Equal(new object[] { 1 }, queue.Args("SetConcurrency"));
-        Assert.Equal(new object[] { 153600L, 153600L }, queue.Args("SetBandwidthLimit"));
+        // The queue gets the saved limits and caps them itself for the licence in force, so a
+        // licence entered later lifts the caps without another save.
+        Assert.Equal(new object[] { 5 }, queue.Args("SetConcurrency"));
+        Assert.Equal(new object[] { 4_096_000L, 0L }, queue.Args("SetBandwidthLimit"));
         Assert.Equal(new object[] { AppTheme.Light }, theme.Args("SetThemeAsync"));
     }
 

@@ -55,15 +55,15 @@ public partial class SettingsViewModel
     }
 
     /// <summary>
-    /// Saves, then applies the limits the licence status allows to the queue, and the theme.
+    /// Saves, then hands the saved limits to the queue, which holds them to what the licence
+    /// status in force allows (TransferLimits.Create), and applies the theme.
     /// </summary>
     private async Task SaveAsync()
     {
         AppSettings settings = _settings.Clone();
         await _profileStore.SaveProfileAsync(settings);
-        var limits = TransferLimits.Create(_licenseService.Status, settings.MaxConcurrentTransfers, settings.MaxUploadBytesPerSecond, settings.MaxDownloadBytesPerSecond);
-        _transferQueue.SetConcurrency(limits.MaxConcurrentTransfers);
-        _transferQueue.SetBandwidthLimit(limits.MaxUploadBytesPerSecond, limits.MaxDownloadBytesPerSecond);
+        _transferQueue.SetConcurrency(settings.MaxConcurrentTransfers);
+        _transferQueue.SetBandwidthLimit(settings.MaxUploadBytesPerSecond, settings.MaxDownloadBytesPerSecond);
         await _themeService.SetThemeAsync(ThemeService.Resolve(settings.Theme));
         bool restart = settings.ChunkSizeBytes != _savedSettings.ChunkSizeBytes || settings.MaxRetries != _savedSettings.MaxRetries;
         _savedSettings = settings;
