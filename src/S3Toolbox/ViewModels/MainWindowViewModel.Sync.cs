@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Windows;
 using App.Core;
+using App.Resources;
 using App.Transfers;
 using S3Toolbox.Models;
 using S3Toolbox.Views;
@@ -72,7 +73,7 @@ public partial class MainWindowViewModel
         PropertyChangedEventHandler? handler = null;
         handler = (_, e) =>
         {
-            if (e.PropertyName != nameof(TransferJob.Status) || !Ended(transfer)) return;
+            if (e.PropertyName != StringTable.GetString174() || !Ended(transfer)) return;
             transfer.PropertyChanged -= handler;
             _ = panel.RefreshAsync();
         };

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Threading;
 using System.Windows.Input;
 using App.Core;
+using App.Resources;
 using App.Transfers;
 using S3Toolbox.Models;
 
@@ -159,8 +160,8 @@ public partial class SyncPreviewViewModel : ObservableObject
 
     private void OnTransferStatusChanged(object? sender, PropertyChangedEventArgs e)
     {
-        // Only Status changes can end a run; other progress updates are ignored.
-        if (e.PropertyName != nameof(TransferJob.Status)) return;
+        // Only Status changes can end a run; the job raises that name from the string table.
+        if (e.PropertyName != StringTable.GetString174()) return;
         var transfer = StartedTransfer;
         if (transfer is null || transfer.Status is not (TransferStatus.Completed or TransferStatus.Failed or TransferStatus.Cancelled))
             return;
