@@ -190,8 +190,9 @@ public class CredentialsTests
         var dir = Directory.CreateTempSubdirectory("aws-").FullName;
         File.WriteAllText(Path.Combine(dir, "credentials"), "[default]\naws_access_key_id = A\naws_secret_access_key = B\n");
         File.WriteAllText(Path.Combine(dir, "config"), "[profile work]\nrole_arn = arn:aws:iam::123456789012:role/r\nsource_profile = default\n");
-        Environment.SetEnvironmentVariable("AWS_SHARED_CREDENTIALS_FILE", Path.Combine(dir, "credentials"));
-        Environment.SetEnvironmentVariable("AWS_CONFIG_FILE", Path.Combine(dir, "config"));
+        // The SDK keeps the file places it first found (AWS_SHARED_CREDENTIALS_FILE, AWS_CONFIG_FILE)
+        // for the whole process, so a test run after another SDK call names the files this way.
+        Amazon.AWSConfigs.AWSProfilesLocation = Path.Combine(dir, "credentials");
         try
         {
             var vm = Editor();
@@ -200,8 +201,7 @@ public class CredentialsTests
         }
         finally
         {
-            Environment.SetEnvironmentVariable("AWS_SHARED_CREDENTIALS_FILE", null);
-            Environment.SetEnvironmentVariable("AWS_CONFIG_FILE", null);
+            Amazon.AWSConfigs.AWSProfilesLocation = null;
             Directory.Delete(dir, true);
         }
     }
