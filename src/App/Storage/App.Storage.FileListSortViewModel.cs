@@ -14,9 +14,13 @@ namespace App.Storage
         private string _sortColumn;
         private bool _sortAscending;
 
+        /// <summary>
+        /// Until a column is picked, listings show by name, ascending, folders first.
+        /// </summary>
         public SortableFileList(IObjectListing fileList)
         {
             _fileList = fileList;
+            _sortAscending = true;
         }
 
         public string SortColumn
