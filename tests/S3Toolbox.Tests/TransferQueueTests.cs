@@ -122,7 +122,7 @@ public class TransferQueueTests : IDisposable
     }
 
     [Fact]
-    public void PauseToggleCallsTheQueueThatMatchesItsLabel()
+    public void PauseToggleCallsTheQueueThatMatchesItsLabelAndRemoveAllKeepsLiveJobs()
     {
         var queue = new RecordingQueue();
         var panel = new TransferPanelViewModel(queue);
@@ -130,6 +130,11 @@ public class TransferQueueTests : IDisposable
         Assert.Equal("Pause All", panel.PauseResumeLabel);
         panel.TogglePauseAllCommand.Execute(null);
         Assert.Equal(("PauseAll", true, "Resume All"), (queue.Calls.Last(), panel.IsGloballyPaused, panel.PauseResumeLabel));
+        // Remove All drops only what the queue drops: a waiting job stays, and so does the pause.
+        var waiting = new TransferJob();
+        panel.Transfers.Add(waiting);
+        panel.RemoveAllCommand.Execute(null);
+        Assert.Equal((waiting, "ClearCompleted", "Resume All"), (Assert.Single(panel.Transfers), queue.Calls.Last(), panel.PauseResumeLabel));
         panel.TogglePauseAllCommand.Execute(null);
         Assert.Equal(("StartAll", false, "Pause All"), (queue.Calls.Last(), panel.IsGloballyPaused, panel.PauseResumeLabel));
     }
@@ -255,7 +260,7 @@ public class TransferQueueTests : IDisposable
         public IEnumerable<TransferJob> GetCompletedTransfers() => [];
         public void SetBandwidthLimit(long uploadBytesPerSecond, long downloadBytesPerSecond) { }
         public void SetConcurrency(int maxConcurrent) { }
-        public void ClearCompleted() { }
+        public void ClearCompleted() => Calls.Add(nameof(ClearCompleted));
         public void Dispose() { }
     }
 }

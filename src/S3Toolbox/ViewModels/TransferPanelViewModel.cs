@@ -105,11 +105,14 @@ public partial class TransferPanelViewModel : ObservableObject
 
     private void OnRemoveAll(object? _)
     {
-        // The local list is emptied completely, even though the queue itself only drops finished
-        // jobs.
+        // The queue drops only its finished jobs, so the list drops the same ones; waiting and
+        // running jobs stay listed, watched once, and the queue stays paused or running.
         _transferQueue.ClearCompleted();
-        Transfers.Clear();
-        IsGloballyPaused = false;
+        foreach (var job in Transfers.Where(t => t.Status is not (TransferStatus.Pending or TransferStatus.InProgress or TransferStatus.Paused)).ToList())
+        {
+            job.PropertyChanged -= OnItemPropertyChanged;
+            Transfers.Remove(job);
+        }
     }
 
     private void OnClearErrors(object? _)
