@@ -23,11 +23,13 @@ public class CredentialsTests
         public Task UpdateConnectionAsync(ConnectionProfile profile) { Items[Items.FindIndex(p => p.Id == profile.Id)] = profile; return Task.CompletedTask; }
     }
 
-    /// <summary>Storage whose ListBucketsAsync runs Buckets; nothing else is called.</summary>
+    /// <summary>Storage whose ListBucketsAsync runs Buckets and ListObjectsPageAsync Page.</summary>
     public class StorageProxy : DispatchProxy
     {
         public Func<IEnumerable<BucketInfo>> Buckets = () => [];
-        protected override object? Invoke(MethodInfo? method, object?[]? args) => Task.Run(Buckets);
+        public Func<(IEnumerable<global::App.Transfers.FileEntry>, string)> Page = () => ([], null!);
+        protected override object? Invoke(MethodInfo? method, object?[]? args) =>
+            method!.Name == nameof(IStorageOperations.ListObjectsPageAsync) ? Task.Run(Page) : Task.Run(Buckets);
     }
 
     private static object? Call(object target, string name) =>
@@ -160,6 +162,13 @@ public class CredentialsTests
         await Run(vm, "TestConnectionAsync");
         Assert.Equal(ConnectionTestStatus.Error, vm.TestStatus);
         Assert.False(vm.IsTesting);
+
+        // A connection scoped to one bucket gets it without a request, so its page is what fails.
+        vm.S3BucketName = "photos";
+        proxy.Buckets = () => [new BucketInfo { Name = "photos" }];
+        proxy.Page = () => throw new HttpRequestException("bad key");
+        await Run(vm, "TestConnectionAsync");
+        Assert.Equal(ConnectionTestStatus.Error, vm.TestStatus);
     }
 
     [Fact]

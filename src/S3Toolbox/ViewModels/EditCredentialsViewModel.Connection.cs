@@ -175,8 +175,10 @@ public partial class EditCredentialsViewModel
     }
 
     /// <summary>
-    /// Lists buckets with the profile as it would be saved. An access-denied answer means the
-    /// credentials were accepted but may not list buckets, which is a warning, not a failure.
+    /// Lists buckets with the profile as it would be saved. A connection scoped to one bucket is
+    /// given that bucket without asking the server, so a page of the bucket is read as well. An
+    /// access-denied answer means the credentials were accepted but may not list, which is a
+    /// warning, not a failure.
     /// </summary>
     private async Task TestConnectionAsync()
     {
@@ -186,7 +188,10 @@ public partial class EditCredentialsViewModel
         ProgressChanged?.Invoke(this, 0);
         try
         {
-            var buckets = (await _storageOperations.ListBucketsAsync(BuildCredential())).ToList();
+            var profile = BuildCredential();
+            var buckets = (await _storageOperations.ListBucketsAsync(profile)).ToList();
+            if (!string.IsNullOrEmpty(profile.BucketName))
+                await _storageOperations.ListObjectsPageAsync(profile, profile.BucketName, null, 1, null);
             TestResult = $"Connection succeeded: {buckets.Count} bucket(s) or container(s) visible.";
             TestStatus = ConnectionTestStatus.Success;
         }
