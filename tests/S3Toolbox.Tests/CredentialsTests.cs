@@ -23,11 +23,13 @@ public class CredentialsTests
         public Task UpdateConnectionAsync(ConnectionProfile profile) { Items[Items.FindIndex(p => p.Id == profile.Id)] = profile; return Task.CompletedTask; }
     }
 
-    /// <summary>Storage whose ListBucketsAsync runs Buckets; nothing else is called.</summary>
+    /// <summary>Storage whose ListBucketsAsync runs Buckets and ListObjectsPageAsync Page.</summary>
     public class StorageProxy : DispatchProxy
     {
         public Func<IEnumerable<BucketInfo>> Buckets = () => [];
-        protected override object? Invoke(MethodInfo? method, object?[]? args) => Task.Run(Buckets);
+        public Func<(IEnumerable<global::App.Transfers.FileEntry>, string)> Page = () => ([], null!);
+        protected override object? Invoke(MethodInfo? method, object?[]? args) =>
+            method!.Name == nameof(IStorageOperations.ListObjectsPageAsync) ? Task.Run(Page) : Task.Run(Buckets);
     }
 
     private static object? Call(object target, string name) =>
@@ -160,6 +162,13 @@ public class CredentialsTests
         await Run(vm, "TestConnectionAsync");
         Assert.Equal(ConnectionTestStatus.Error, vm.TestStatus);
         Assert.False(vm.IsTesting);
+
+        // A connection scoped to one bucket gets it without a request, so its page is what fails.
+        vm.S3BucketName = "photos";
+        proxy.Buckets = () => [new BucketInfo { Name = "photos" }];
+        proxy.Page = () => throw new HttpRequestException("bad key");
+        await Run(vm, "TestConnectionAsync");
+        Assert.Equal(ConnectionTestStatus.Error, vm.TestStatus);
     }
 
     [Fact]
@@ -190,8 +199,9 @@ public class CredentialsTests
         var dir = Directory.CreateTempSubdirectory("aws-").FullName;
         File.WriteAllText(Path.Combine(dir, "credentials"), "[default]\naws_access_key_id = A\naws_secret_access_key = B\n");
         File.WriteAllText(Path.Combine(dir, "config"), "[profile work]\nrole_arn = arn:aws:iam::123456789012:role/r\nsource_profile = default\n");
-        Environment.SetEnvironmentVariable("AWS_SHARED_CREDENTIALS_FILE", Path.Combine(dir, "credentials"));
-        Environment.SetEnvironmentVariable("AWS_CONFIG_FILE", Path.Combine(dir, "config"));
+        // The SDK keeps the file places it first found (AWS_SHARED_CREDENTIALS_FILE, AWS_CONFIG_FILE)
+        // for the whole process, so a test run after another SDK call names the files this way.
+        Amazon.AWSConfigs.AWSProfilesLocation = Path.Combine(dir, "credentials");
         try
         {
             var vm = Editor();
@@ -200,8 +210,7 @@ public class CredentialsTests
         }
         finally
         {
-            Environment.SetEnvironmentVariable("AWS_SHARED_CREDENTIALS_FILE", null);
-            Environment.SetEnvironmentVariable("AWS_CONFIG_FILE", null);
+            Amazon.AWSConfigs.AWSProfilesLocation = null;
             Directory.Delete(dir, true);
         }
     }
