@@ -68,7 +68,7 @@ public class TransferQueueTests : IDisposable
     }
 
     [Fact]
-    public void PausedQueueKeepsJobsWaitingInPriorityOrderAndPublishesEachOnce()
+    public async Task PausedQueueKeepsJobsWaitingInPriorityOrderPublishesEachOnceAndHoldsTheirStreams()
     {
         var manager = NewManager(SlotKind.Secondary);
         var published = new List<TransferJob>();
@@ -85,6 +85,16 @@ public class TransferQueueTests : IDisposable
         Assert.Equal(new[] { a, b, c, a }, published);
         Assert.Equal(3, manager.GetSummary().PendingCount);
         Assert.All(manager.GetTransfers(), j => Assert.Equal(TransferStatus.Pending, j.Status));
+
+        // Pausing holds the gate of the first waiting job, a, so a read through its stream waits for
+        // StartAll. Marking it Paused, and back, raises a change named by a hidden string, which
+        // fails only after the gate is taken or given back.
+        Assert.Throws<NullReferenceException>(manager.PauseAll);
+        var read = new TransferManager.GatedStream(new MemoryStream(new byte[4]), a, manager, default).ReadAsync(new byte[4], 0, 4);
+        await Task.Delay(200);
+        Assert.False(read.IsCompleted);
+        Assert.Throws<NullReferenceException>(manager.StartAll);
+        Assert.Equal(4, await read.WaitAsync(TimeSpan.FromSeconds(5)));
     }
 
     [Fact]
@@ -105,7 +115,7 @@ public class TransferQueueTests : IDisposable
     }
 
     [Fact]
-    public async Task SyncJobsAreTrackedButNotRunAndCancellingTheLastOneRaisesAllCancelled()
+    public async Task SyncJobsAreTrackedButNotRunNorPausedAndCancellingTheLastOneRaisesAllCancelled()
     {
         var manager = NewManager(SlotKind.Secondary);
         var cancelled = new TaskCompletionSource<Unit>();
@@ -114,7 +124,8 @@ public class TransferQueueTests : IDisposable
 
         manager.Enqueue(sync);
         await Task.Delay(100);
-        Assert.Equal(TransferStatus.Pending, sync.Status);
+        manager.PauseAll();   // the emulator runs the job, so the queue leaves it as it is
+        Assert.Equal((TransferStatus.Pending, 1), (sync.Status, sync.PauseGate.CurrentCount));
         manager.CancelTransfer(sync.Id);
 
         Assert.True(sync.CancellationSource.IsCancellationRequested);

@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.IO.Compression;
 using System.Reactive;
+using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using App.Core;
@@ -64,9 +65,11 @@ namespace App.Transfers2
         public IObservable<TransferJob> TransferUpdated => _transferUpdated;
 
         /// <summary>
-        /// At most one summary each quarter second, however many jobs change in it.
+        /// At most one summary each quarter second, however many jobs change in it. The summary is
+        /// worked out on the task pool, outside the sampler's gate: jobs change under the queue's
+        /// lock, and their changes need that gate.
         /// </summary>
-        public IObservable<SyncProgress> QueueSummaryUpdated => _summaryRequests.Sample(TimeSpan.FromMilliseconds(250)).Select(_ => GetSummary());
+        public IObservable<SyncProgress> QueueSummaryUpdated => _summaryRequests.Sample(TimeSpan.FromMilliseconds(250)).ObserveOn(TaskPoolScheduler.Default).Select(_ => GetSummary());
 
         /// <summary>
         /// Raised when a cancellation leaves no job waiting or running, and when the queue is
@@ -189,52 +192,49 @@ namespace App.Transfers2
         }
 
         /// <summary>
-        /// Resumes every paused job and lets waiting jobs start again.
+        /// Resumes every paused job and lets waiting jobs start again. A job that ended while
+        /// paused keeps its end.
         /// </summary>
         public void StartAll()
         {
-            List<KeyValuePair<TransferJob, TransferStatus>> paused;
             lock (_lock)
             {
                 _isPaused = false;
-                paused = _pausedFrom.ToList();
+                var paused = _pausedFrom.ToList();
                 _pausedFrom.Clear();
-            }
-            foreach (var (job, before) in paused)
-            {
-                if (job.PausedAt is DateTime pausedAt)
-                    job.PausedDuration += DateTime.Now - pausedAt;
-                job.PausedAt = null;
-                if (job.Status == TransferStatus.Paused)
-                    job.Status = before;
-                job.PauseGate.Release();
+                foreach (var (job, before) in paused)
+                {
+                    if (job.PausedAt is DateTime pausedAt)
+                        job.PausedDuration += DateTime.Now - pausedAt;
+                    job.PausedAt = null;
+                    job.PauseGate.Release();
+                    if (job.Status == TransferStatus.Paused)
+                        job.Status = before;
+                }
             }
             Pump();
         }
 
         /// <summary>
         /// Holds the pause gate of every waiting and running job, so running streams stop at their
-        /// next read, and starts no job until StartAll.
+        /// next read, and starts no job until StartAll. Sync jobs run in the emulator, which the
+        /// gate does not reach, so they are left as they are.
         /// </summary>
         public void PauseAll()
         {
-            var paused = new List<TransferJob>();
             lock (_lock)
             {
                 _isPaused = true;
                 foreach (var job in _jobs)
                 {
-                    if (job.Status is not (TransferStatus.Pending or TransferStatus.InProgress) || _pausedFrom.ContainsKey(job))
+                    if (job.TransferType == TransferType.Sync || job.Status is not (TransferStatus.Pending or TransferStatus.InProgress) || _pausedFrom.ContainsKey(job))
                         continue;
                     job.PauseGate.Wait();
                     _pausedFrom[job] = job.Status;
-                    paused.Add(job);
+                    // Set under the lock, where jobs also end, so a job that has ended is not marked.
+                    job.PausedAt = DateTime.Now;
+                    job.Status = TransferStatus.Paused;
                 }
-            }
-            foreach (var job in paused)
-            {
-                job.PausedAt = DateTime.Now;
-                job.Status = TransferStatus.Paused;
             }
         }
 
@@ -424,7 +424,8 @@ namespace App.Transfers2
                         job.TransferredSize = 0;
                         await ExecuteAsync(job, ct).ConfigureAwait(false);
                         job.CompletedAt = DateTime.Now;
-                        job.Status = TransferStatus.Completed;
+                        lock (_lock)
+                            job.Status = TransferStatus.Completed;
                         return;
                     }
                     catch (Exception) when (!ct.IsCancellationRequested && job.RetryCount < maxRetries)
@@ -436,14 +437,16 @@ namespace App.Transfers2
             }
             catch (Exception) when (ct.IsCancellationRequested)
             {
-                job.Status = TransferStatus.Cancelled;
+                lock (_lock)
+                    job.Status = TransferStatus.Cancelled;
             }
             catch (Exception ex)
             {
                 job.ErrorMessage = ex.Message;
                 job.ErrorDetails = ex.ToString();
                 job.CompletedAt = DateTime.Now;
-                job.Status = TransferStatus.Failed;
+                lock (_lock)
+                    job.Status = TransferStatus.Failed;
             }
             finally
             {
@@ -495,15 +498,18 @@ namespace App.Transfers2
         }
 
         /// <summary>
-        /// A copy within one bucket of one connection that allows it is done by the storage
-        /// itself; anything else streams through this machine, paced by the job's limit. A local
-        /// target is written to a side file first and moved into place once complete.
+        /// A copy within one bucket of one connection that allows it, or of one server login, is
+        /// done by the storage itself: a login whose connections are limited could not open the
+        /// upload while its download holds them. Anything else streams through this machine, paced
+        /// by the job's limit. A local target is written to a side file first and moved into place
+        /// once complete.
         /// </summary>
         private async Task CopyFileAsync(TransferJob job, string sourceKey, string targetKey, long size, CancellationToken ct)
         {
             ConnectionProfile source = job.SourceCredentials;
             ConnectionProfile target = job.DestinationCredentials;
-            if (TransferValidator.IsDirectCopyAllowed(job) && source.Id == target.Id && job.SourceBucket == job.DestinationBucket)
+            bool sameLogin = source.Owner != null && source.Owner == target.Owner;
+            if ((TransferValidator.IsDirectCopyAllowed(job) && source.Id == target.Id || sameLogin) && job.SourceBucket == job.DestinationBucket)
             {
                 await _storage.CopyObjectAsync(source, job.SourceBucket, sourceKey, targetKey).ConfigureAwait(false);
                 RegisterBytesTransferred(job, size);
@@ -560,9 +566,6 @@ namespace App.Transfers2
             foreach (var folder in entries.Where(e => e.IsDirectory).OrderByDescending(e => e.Path.Length))
                 await _storage.DeleteObjectAsync(profile, job.SourceBucket, RemoteBatch.NormalizeRemotePath(profile, folder.Path)).ConfigureAwait(false);
             await _storage.DeleteObjectAsync(profile, job.SourceBucket, prefix).ConfigureAwait(false);
-            // Deleting objects leaves local folders in place, so what is left of them goes here.
-            if (profile.IsLocal && Directory.Exists(job.SourcePath))
-                Directory.Delete(job.SourcePath, true);
         }
 
         /// <summary>
@@ -673,7 +676,7 @@ namespace App.Transfers2
         /// <summary>
         /// A tracking stream that also stops at the job's pause gate before each read.
         /// </summary>
-        private sealed class GatedStream : TrackingStream
+        internal sealed class GatedStream : TrackingStream
         {
             private readonly TransferJob _job;
             private readonly CancellationToken _token;

@@ -79,7 +79,7 @@ namespace App.Transfers2
         {
             long jobId = Interlocked.Increment(ref lastJobId);
             bool started = false;
-            job.StartedAt = DateTime.UtcNow;
+            job.StartedAt = DateTime.Now;
             job.Status = TransferStatus.InProgress;
             TransferStatus status;
             try
@@ -96,7 +96,8 @@ namespace App.Transfers2
                     ["Upload-Limit"] = limits.MaxUploadBytesPerSecond.ToString(CultureInfo.InvariantCulture),
                     ["Download-Limit"] = limits.MaxDownloadBytesPerSecond.ToString(CultureInfo.InvariantCulture)
                 };
-                await apiClient.SendRequestAsync("POST", $"jobs/{jobId}", request, ct);
+                // The start is not cut short, so a cancel meanwhile stops a job the emulator has.
+                await apiClient.SendRequestAsync("POST", $"jobs/{jobId}", request, CancellationToken.None);
                 started = true;
 
                 TransferOutcome? outcome;
@@ -139,7 +140,7 @@ namespace App.Transfers2
 
             job.SpeedBytesPerSecond = null;
             job.EstimatedTimeRemaining = null;
-            job.CompletedAt = DateTime.UtcNow;
+            job.CompletedAt = DateTime.Now;
             // Status goes last, so whoever reacts to the end sees the rest already set.
             job.Status = status;
         }
