@@ -49,6 +49,7 @@ public class SftpProviderTests : IDisposable
     {
         Assert.Equal("/", Assert.Single(await _sftp.ListBucketsAsync(_profile)).Name);
         await _sftp.CreateFolderAsync(_profile, "/", _root + "docs/");
+        Assert.Empty(await NamesAsync("docs/"));
         await UploadAsync("docs/a.txt", "hello");
         await UploadAsync("deep/x/b.txt", "nested");   // missing folders above the key are made
 
@@ -92,8 +93,13 @@ public class SftpProviderTests : IDisposable
     }
 
     [Fact]
-    public async Task RefusesTheHostKeyUnlessCertificateChecksAreSkipped()
+    public async Task AGoodLoginIsNotSharedWithAWrongPasswordOrAnUntrustedHostKey()
     {
+        await _sftp.ListBucketsAsync(_profile);
+        var wrong = Profile(skipHostKeyCheck: true);
+        wrong.SecretKey += "-wrong";
+
+        await Assert.ThrowsAnyAsync<SshAuthenticationException>(() => _sftp.ListBucketsAsync(wrong));
         await Assert.ThrowsAnyAsync<SshConnectionException>(() => _sftp.ListBucketsAsync(Profile(skipHostKeyCheck: false)));
     }
 }

@@ -1,3 +1,5 @@
+using System.Security.Cryptography;
+using System.Text;
 using App.Transfers;
 using S3Toolbox.Models;
 
@@ -68,9 +70,11 @@ public class ConnectionProfile
     public int MaxConnections => LimitParallelTransfers && FtpMaxParallelTransfers > 0 ? FtpMaxParallelTransfers : int.MaxValue;
 
     /// <summary>
-    /// Clients are pooled under this key, so one key stands for one login on one endpoint.
+    /// Clients are pooled under this key, so one key stands for one login on one endpoint: the
+    /// secret (as its hash), the key file and the host-key check take part with the user.
     /// </summary>
-    public string Owner => string.IsNullOrEmpty(ServiceUrl) ? null : $"{Type}:{AccessKey}@{ServiceUrl}:{Port}";
+    public string Owner => string.IsNullOrEmpty(ServiceUrl) ? null
+        : $"{Type}:{AccessKey}@{ServiceUrl}:{Port}:{Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(SecretKey ?? string.Empty)))}:{SshPrivateKeyPath}:{SkipCertificateValidation}";
 
     /// <summary>
     /// Lists every entry under a prefix, page after page, and descends into folders when recursive

@@ -79,10 +79,12 @@ public partial class WebDavClient
     }
 
     /// <summary>
-    /// Writes the file with PUT, replacing an existing one; returns the server's ETag, if any.
+    /// Makes the missing collections above the key, then writes the file with PUT, replacing an
+    /// existing one; returns the server's ETag, if any.
     /// </summary>
     public async Task<string> UploadAsync(ConnectionProfile profile, string bucket, string key, Stream content, long length, CancellationToken cancellationToken = default)
     {
+        await MakeCollectionsAsync(profile, GetParentPath(key));
         using HttpClient client = CreateClient(profile);
         using StreamContent body = new StreamContent(content);
         if (length >= 0)

@@ -136,7 +136,8 @@ public partial class StoragePanelViewModel
     }
 
     /// <summary>
-    /// Reopens a place kept by GetLocation, if its connection is still among the profiles.
+    /// Reopens a place kept by GetLocation, if its connection is still among the profiles. A place
+    /// that cannot be opened is reported and leaves the other panel to restore.
     /// </summary>
     internal async Task RestoreLocationAsync(string? location, IEnumerable<ConnectionProfile> profiles)
     {
@@ -146,9 +147,16 @@ public partial class StoragePanelViewModel
         var profile = profiles.FirstOrDefault(p => p.Id == id);
         if (profile == null) return;
 
-        await SwitchAccountAsync(profile, awaitNavigation: true);
-        if (cut >= 0 && cut + 1 < location.Length)
-            await OpenLocationAsync(location[(cut + 1)..]);
+        try
+        {
+            await SwitchAccountAsync(profile, awaitNavigation: true);
+            if (cut >= 0 && cut + 1 < location.Length)
+                await OpenLocationAsync(location[(cut + 1)..]);
+        }
+        catch (Exception ex)
+        {
+            AlertDialog.ShowError(ex.Message, profile.Name, Application.Current.MainWindow);
+        }
     }
 
     private void CreateFolder()
@@ -161,8 +169,15 @@ public partial class StoragePanelViewModel
 
     private async Task CreateFolderAsync(string path)
     {
-        await _s3.CreateFolderAsync(CurrentCredentials, CurrentBucket, path);
-        await RefreshAsync();
+        try
+        {
+            await _s3.CreateFolderAsync(CurrentCredentials, CurrentBucket, path);
+            await RefreshAsync();
+        }
+        catch (Exception ex)
+        {
+            AlertDialog.ShowError(ex.Message, "New folder", Application.Current.MainWindow);
+        }
     }
 
     /// <summary>
@@ -186,7 +201,14 @@ public partial class StoragePanelViewModel
 
     private async Task RenameAsync(string oldName, string newName)
     {
-        await _s3.RenameObjectAsync(CurrentCredentials, CurrentBucket, CurrentPath, oldName, newName);
-        await RefreshAsync();
+        try
+        {
+            await _s3.RenameObjectAsync(CurrentCredentials, CurrentBucket, CurrentPath, oldName, newName);
+            await RefreshAsync();
+        }
+        catch (Exception ex)
+        {
+            AlertDialog.ShowError(ex.Message, "Rename", Application.Current.MainWindow);
+        }
     }
 }
