@@ -375,7 +375,8 @@ namespace S3Toolbox
 
         /// <summary>
         /// Clicks whose source has a Button ancestor are skipped, so buttons placed in the header
-        /// work without starting a path edit. An edit already in progress is not restarted.
+        /// work without starting a path edit. An edit already in progress is not restarted, and
+        /// none starts before the panel has a connection open.
         /// </summary>
         private static void BeginEditPathFromHeader(object sender, MouseButtonEventArgs e)
         {
@@ -388,7 +389,7 @@ namespace S3Toolbox
                 if (flag2)
                 {
                     StoragePanelViewModel storagePanelViewModel = element.DataContext as StoragePanelViewModel;
-                    bool flag3 = storagePanelViewModel != null && !storagePanelViewModel.IsEditingPath;
+                    bool flag3 = storagePanelViewModel != null && !storagePanelViewModel.IsEditingPath && storagePanelViewModel.CurrentCredentials != null;
                     if (flag3)
                     {
                         storagePanelViewModel.BeginEditPath();

@@ -86,15 +86,21 @@ public class CloudStorageTests
         await storage.RenameObjectAsync(profile, bucket, "docs", "copy.txt", "renamed.txt");
         Assert.Equal(new[] { "a.txt", "renamed.txt" }, await NamesAsync(storage, profile, bucket, "docs"));
 
-        string url = await storage.CreateSignedUrlAsync(profile, bucket, "docs/a.txt", TimeSpan.FromHours(1), null!);
+        // A link is handed out in its escaped form, the one that works when pasted; GetStringAsync
+        // would escape it by itself.
+        string odd = "docs/my file +\u00fc.txt";
+        await storage.UploadAsync(profile, bucket, odd, Text("hello"), 5);
+        string url = await storage.CreateSignedUrlAsync(profile, bucket, odd, TimeSpan.FromHours(1), null!);
+        Assert.Equal(new Uri(url).AbsoluteUri, url);
         Assert.Equal("hello", await Http.GetStringAsync(url));
-        var onDomain = new Uri(await storage.CreateSignedUrlAsync(profile, bucket, "docs/a.txt", TimeSpan.FromHours(1), "cdn.example.com:8443"));
-        Assert.Equal(("cdn.example.com", 8443, new Uri(url).AbsolutePath), (onDomain.Host, onDomain.Port, onDomain.AbsolutePath));
+        string onDomain = await storage.CreateSignedUrlAsync(profile, bucket, odd, TimeSpan.FromHours(1), "cdn.example.com:8443");
+        Assert.Equal(new Uri(onDomain).AbsoluteUri, onDomain);
+        Assert.Equal(("cdn.example.com", 8443, new Uri(url).AbsolutePath), (new Uri(onDomain).Host, new Uri(onDomain).Port, new Uri(onDomain).AbsolutePath));
 
         // The bucket-size listing reaches every object under every folder from the root.
         var (all, end) = await storage.ListObjectsPageAsync(profile, bucket, 1000, null!, CancellationToken.None);
         Assert.Null(end);
-        Assert.Equal(new[] { "docs/a.txt", "docs/renamed.txt", "docs2/b.txt", "empty/" }, all.Select(e => e.Path).OrderBy(p => p, StringComparer.Ordinal));
+        Assert.Equal(new[] { "docs/a.txt", odd, "docs/renamed.txt", "docs2/b.txt", "empty/" }, all.Select(e => e.Path).OrderBy(p => p, StringComparer.Ordinal));
 
         // A folder moves and deletes as a whole; "docs/" does not reach into "docs2/".
         await storage.MoveObjectAsync(profile, bucket, "docs2/", "moved/");

@@ -235,7 +235,7 @@ public class AzureBlobStorageProvider : IStorageOperations
             var builder = new BlobSasBuilder(BlobSasPermissions.Read, expiresOn) { BlobContainerName = bucket, BlobName = key, Resource = "b" };
             url = new BlobUriBuilder(blob.Uri) { Sas = builder.ToSasQueryParameters(delegationKey, account.Service.AccountName) }.ToUri();
         }
-        return string.IsNullOrWhiteSpace(customDomain) ? url.ToString() : UriHelper.WithHostAndPort(url.ToString(), customDomain);
+        return string.IsNullOrWhiteSpace(customDomain) ? url.AbsoluteUri : UriHelper.WithHostAndPort(url.AbsoluteUri, customDomain);
     }
 
     /// <summary>

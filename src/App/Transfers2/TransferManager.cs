@@ -19,7 +19,7 @@ namespace App.Transfers2
     /// The limits in force are those of <see cref="TransferLimits.Create"/> for the licence status,
     /// read afresh each time. The saved settings give the first limits; SetConcurrency and
     /// SetBandwidthLimit replace them. Sync jobs are run by their own service, so the queue only
-    /// tracks, pauses and cancels them.
+    /// tracks and cancels them.
     /// </remarks>
     public partial class TransferManager : ITransferQueue
     {

@@ -29,7 +29,7 @@ public partial class MainWindowViewModel : ObservableObject
     /// read earlier keeps the old, cancelled source.
     /// </summary>
     internal CancellationToken QueuingToken => _queuingCancellation.Token;
-    public string AppVersionText => Constants.VersionMajor.ToString() + VersionInfo.Display;
+    public string AppVersionText => VersionInfo.Display;
 
     private string _licenseStatusText = string.Empty;
     public string LicenseStatusText
