@@ -23,7 +23,7 @@ public partial class SyncProgressViewModel
     /// Time since the start, less time spent paused, up to the end once the job has ended.
     /// </summary>
     public string Elapsed => Transfer.StartedAt is { } started
-        ? FormatDuration((Transfer.CompletedAt ?? DateTime.UtcNow) - started - Transfer.PausedDuration)
+        ? FormatDuration((Transfer.CompletedAt ?? DateTime.Now) - started - Transfer.PausedDuration)
         : string.Empty;
 
     private static string FormatDuration(TimeSpan time) =>
