@@ -65,6 +65,8 @@ public class SftpProviderTests : IDisposable
         await _sftp.CopyObjectAsync(_profile, "/", _root + "docs", _root + "copy");
         Assert.Equal(new[] { "a.txt" }, await NamesAsync("docs/"));
         Assert.Equal("hello", await ReadAsync("copy/a.txt"));
+        await _sftp.CopyObjectAsync(_profile, "/", _root + "docs/a.txt", _root + "deep/y/a.txt");   // as the queue copies a folder's files within one login
+        Assert.Equal("hello", await ReadAsync("deep/y/a.txt"));
 
         await _sftp.RenameObjectAsync(_profile, "/", _root + "copy/", "a.txt", "c.txt");
         Assert.Equal(new[] { "c.txt" }, await NamesAsync("copy/"));
