@@ -97,6 +97,7 @@ public class SettingsTests : IDisposable
         Assert.True(VersionInfo.IsNewer(new Version(2, 10), new Version(2, 9, 9)));
         Assert.False(VersionInfo.IsNewer(new Version(1, 9), new Version(2, 0)));
         Assert.Equal("2.1.0", VersionInfo.FormatVersion(new Version(2, 1, 0, 0)));
+        Assert.Equal("2.1.0", VersionInfo.FormatVersion(new Version(2, 1)));
         Assert.Equal("2.1.0.7", VersionInfo.FormatVersion(new Version(2, 1, 0, 7)));
         Assert.Contains("Version: " + VersionInfo.Display, MachineInfo.GetDescription());
     }

@@ -21,8 +21,8 @@ namespace App.Core {
             int maxConnections = profile.MaxConnections;
             // When the same owner arrives with a different MaxConnections, the idle clients in the
             // old pool are disposed and a new pool with a fresh semaphore replaces it. Leases
-            // still open on the old pool release into that old pool and do not count against the
-            // new cap.
+            // still open on the old pool close their clients when released and do not count
+            // against the new cap.
             SessionPool credPool = pools.AddOrUpdate(
                 profile.Owner ?? "_anon",
                 _ => new SessionPool() { Gate = new SemaphoreSlim(maxConnections, maxConnections), MaxCount = maxConnections },
@@ -31,6 +31,7 @@ namespace App.Core {
                     // is what keeps the cap shared across calls for the same owner.
                     if (existing.MaxCount == maxConnections) return existing;
 
+                    existing.Retired = true;
                     while (existing.Clients.TryTake(out var stale))
                     {
                         stale.Client3.Dispose();
@@ -94,6 +95,7 @@ namespace App.Core {
             public required SemaphoreSlim Gate { get; init; }
             public required int MaxCount { get; init; }
             public readonly ConcurrentBag<PooledClient> Clients = new ConcurrentBag<PooledClient>();
+            public volatile bool Retired;
         }
 
         internal sealed class PooledClient {
@@ -126,6 +128,10 @@ namespace App.Core {
                 released = true;
 
                 pool.Clients.Add(new PooledClient() { Client3 = Client, Key = key, LastUsed = DateTime.UtcNow });
+                // A pool replaced for a new MaxConnections is read by no one, so what comes back
+                // to it is closed.
+                if (pool.Retired)
+                    while (pool.Clients.TryTake(out var stale)) stale.Client3.Dispose();
                 pool.Gate.Release();
             }
 

@@ -32,7 +32,7 @@ namespace App.Storage
             string currentDir = string.IsNullOrEmpty(prefix) ? containerName : Path.Combine(containerName, prefix);
             
             var items = new List<FileEntry>();
-            try 
+            // A folder that cannot be read fails the listing; it is not shown as empty.
             {
                 foreach (var dir in Directory.GetDirectories(currentDir))
                 {
@@ -60,8 +60,6 @@ namespace App.Storage
                     });
                 }
             }
-            catch (System.UnauthorizedAccessException) { }
-            catch (System.Exception) { }
 
             return Task.FromResult<IEnumerable<FileEntry>>(items);
         }
@@ -77,7 +75,7 @@ namespace App.Storage
             // Same order as the unpaged listing (directories first, then files), so offsets stay
             // consistent between calls while the directory is unchanged.
             var items = new List<FileEntry>();
-            try 
+            // A folder that cannot be read fails the listing; it is not shown as empty.
             {
                 foreach (var dir in Directory.GetDirectories(currentDir))
                 {
@@ -105,8 +103,6 @@ namespace App.Storage
                     });
                 }
             }
-            catch (System.UnauthorizedAccessException) { }
-            catch (System.Exception) { }
 
             // Paginate in memory
             int skip = int.TryParse(continuationToken, out var parsedOffset) ? parsedOffset : 0;

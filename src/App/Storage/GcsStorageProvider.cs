@@ -61,6 +61,11 @@ public partial class GcsStorageProvider : IStorageOperations
                 // throw it, so a failed download is not mistaken for a short object.
                 await pipe.Writer.CompleteAsync(e);
             }
+            finally
+            {
+                // The client serves this one download only.
+                client.Dispose();
+            }
         });
         return Task.FromResult<Stream>(pipe.Reader.AsStream());
     }

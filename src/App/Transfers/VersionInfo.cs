@@ -16,7 +16,7 @@ public static partial class VersionInfo
     internal static string FormatVersion(Version version)
     {
         if (version.Revision <= 0)
-            return version.ToString(3);
+            return Normalize(version).ToString(3);
         return version.ToString(4);
     }
 
