@@ -72,6 +72,7 @@ public class CredentialsTests
 
         vm.SelectedType = StorageType.AzureBlob;
         vm.SelectedAzureAuthMethod = AzureAuthMethod.DefaultAzureCredential;
+        Assert.Null(Build(vm).AzureCredentialSource);   // saved before any identity is picked
         vm.SelectedAzureIdentity = new AccountScope("AzureCli", "t1", "s1", "me");
         var azure = Build(vm);
         Assert.Equal((AwsAuthMethod.AccessKey, (string?)null, "box"), (azure.AwsAuthMethod, azure.AwsProfile, azure.BucketName));

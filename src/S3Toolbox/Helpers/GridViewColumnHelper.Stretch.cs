@@ -6,7 +6,8 @@ namespace S3Toolbox.Helpers;
 public static partial class GridViewColumnHelper
 {
     /// <summary>
-    /// Stretching starts once the list is loaded, when its columns have their widths.
+    /// Stretching starts once the list is loaded, when its columns have their widths; a list loaded
+    /// again keeps the handlers it has.
     /// </summary>
     private static void OnStretchLastColumnChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
@@ -15,6 +16,12 @@ public static partial class GridViewColumnHelper
         if (listView.IsLoaded)
             ApplyStretchLastColumn(listView);
         else
-            listView.Loaded += (_, _) => ApplyStretchLastColumn(listView);
+            listView.Loaded += OnLoaded;
+
+        void OnLoaded(object sender, RoutedEventArgs args)
+        {
+            listView.Loaded -= OnLoaded;
+            ApplyStretchLastColumn(listView);
+        }
     }
 }

@@ -114,8 +114,8 @@ public static partial class GridViewColumnHelper
             availableWidth = lastMinWidth;
         }
 
-        // Update last column width
-        if (availableWidth > 0 && Math.Abs(lastColumn.Width - availableWidth) > 0.5)
+        // Update last column width; an auto (NaN) width is always replaced.
+        if (availableWidth > 0 && (double.IsNaN(lastColumn.Width) || Math.Abs(lastColumn.Width - availableWidth) > 0.5))
         {
             lastColumn.Width = availableWidth;
         }

@@ -56,6 +56,12 @@ internal sealed partial class RubberBandSelector
         // Without a ScrollViewer no handlers are attached and the selector stays inert.
         if (_scrollViewer == null) return;
 
+        // Loaded fires again when the list is reloaded; handlers already attached are taken off
+        // first so each event is handled once.
+        _scrollViewer.PreviewMouseLeftButtonDown -= OnMouseDown;
+        _scrollViewer.PreviewMouseMove -= OnMouseMove;
+        _scrollViewer.PreviewMouseLeftButtonUp -= OnMouseUp;
+        _scrollViewer.MouseLeave -= OnMouseLeave;
         _scrollViewer.PreviewMouseLeftButtonDown += OnMouseDown;
         _scrollViewer.PreviewMouseMove += OnMouseMove;
         _scrollViewer.PreviewMouseLeftButtonUp += OnMouseUp;

@@ -115,6 +115,7 @@ public partial class StoragePanelViewModel : ObservableObject, IExplorerView, IP
                 // buttons keep stale enabled states.
                 CommandManager.InvalidateRequerySuggested();
                 OnPropertyChanged(nameof(ShowFileList));
+                OnPropertyChanged(nameof(ShowPagination));
                 OnPropertyChanged(nameof(StoragePropertiesAvailable));
                 OnPropertyChanged(nameof(SupportsBucketFeatures));
             }
@@ -340,6 +341,8 @@ public partial class StoragePanelViewModel : ObservableObject, IExplorerView, IP
 
     private void OnBucketsCollectionChanged(object? sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
     {
+        OnPropertyChanged(nameof(ShowS3BucketList));
+        OnPropertyChanged(nameof(ShowLocalDriveList));
         NotifyCanExecuteChanged();
     }
 
